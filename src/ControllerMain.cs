@@ -278,7 +278,7 @@ public class ControllerMain : MonoBehaviourEx
         _result.AddField("postTime", _time);
         // postTime is sent as is and also inside postCode, so both are built from the same _time
         // value.
-        _result.AddField("postCode", Tools.AesEncrypt(_time + "|DKDT", "YOUR_POST_AES_KEY"));
+        _result.AddField("postCode", Tools.AesEncrypt(_time + "|DKDT", "YOUR_POST_AESKEY"));
 
         return _result;
     }

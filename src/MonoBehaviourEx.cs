@@ -50,7 +50,7 @@ public class MonoBehaviourEx : MonoBehaviour
     /// <summary>
     /// 请求服务器数据函数
     /// </summary>
-    protected void Post(LazyType[] __list, JsonData[] __dynList, Action<DecodeJson[]> __doAction, PostType __type = PostType.Base, Action<WWWForm> __wwwAction = null)
+    protected void Post(LazyType[] __list, JsonData[] __dynList, Action<DecodeJson[]> __doAction = null, PostType __type = PostType.Base, Action<WWWForm> __wwwAction = null)
     {
         /// 检查全局协程
         switch (__type)

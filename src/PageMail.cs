@@ -70,7 +70,7 @@ public class PageMail : MonoBehaviourEx {
 			return;
 		}
 		JsonDataBuilder.CleanBuffer(JsonDataBuilder.LazyType.GetMineAdmin, JsonDataBuilder.CleanType.Max);
-		IPageMail[] _iPageArr=ControllerMain.GetInterfaceBackData<IPageMail>();
+		IPageMail[] _iPageArr=ControllerMain.GetInterfaceBackData<IPageMail>().ToArray();
 		foreach(IPageMail _iPage in _iPageArr){
 			_iPage.MailOnRead();
 		}

@@ -34,7 +34,7 @@ public class PageTaskList : MonoBehaviourEx
         {
             ControllerFrontBar.Show("HongbaoBox", 0, (__obj) =>
             {
-                __obj.GetComponent<FrontHongbaoBox>().SetHongbaoAction(null, () =>
+                __obj.GetComponent<FrontHongbaoBox>().SetHongbaoAction(() =>
                 {
                     ControllerMain.MulLoadExamAd(() =>
                     {

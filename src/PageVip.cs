@@ -36,7 +36,7 @@ public class PageVip : MonoBehaviourEx
         {
             ControllerFrontBar.Show("HongbaoBox", 0, (__obj) =>
             {
-                __obj.GetComponent<FrontHongbaoBox>().SetHongbaoAction(null, () =>
+                __obj.GetComponent<FrontHongbaoBox>().SetHongbaoAction(() =>
                 {
                     ControllerMain.MulLoadExamAd(() =>
                     {

@@ -14,7 +14,7 @@ public class Tools
 {
     public interface IAdsBannerHander
     {
-        void TryShow(int __marginTop, int __marginLeft, int __index, float[] __rect);
+        void TryShow(int __marginTop, int __marginLeft = 0, int __index = 1, float[] __rect = null);
         void TryHide();
         void Mark(int[] __color);
     }
@@ -789,7 +789,7 @@ public class Tools
         float _radLng2 = (float)(__lng2 * Mathf.PI / 180.0);
         return Mathf.Asin(Mathf.Sqrt(Mathf.Pow(Mathf.Sin((_radLat1 - _radLat2) / 2), 2) + Mathf.Cos(_radLat1) * Mathf.Cos(_radLat2) * Mathf.Pow(Mathf.Sin((_radLng1 - _radLng2) / 2), 2))) * 2 * 6378137.0f;
     }
-    public static void PlatformCall(Action __ios, Action __android, Action __other)
+    public static void PlatformCall(Action __ios, Action __android, Action __other = null)
     {
         if( Application.platform == RuntimePlatform.Android)
         {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Tencent.GDT;
-using Tools;
+using static Tools;
 using LitJson;
 
 /// <summary>
@@ -36,7 +36,7 @@ public class Youlianghui
 
     public Youlianghui()
     {
-        Tools.Tools.PlatformCall(() => {
+        Tools.PlatformCall(() => {
             GDTSDKManager.Init("YOUR_GDT_IOS_APP_ID");
             YoulianghuiInit(Marshal.GetFunctionPointerForDelegate(m_feedCall));
         }, () => {
@@ -101,7 +101,7 @@ public class Youlianghui
 
     public void LoadSplashAd(string __code, Action<bool> __loadCB, Action __closeCB, MonoBehaviour __mono)
     {
-        Tools.Tools.PlatformCall(() =>
+        Tools.PlatformCall(() =>
         {
             YoulianghuiSplashAd _splash = null;
             // On iOS the splash shows as soon as it loads, unless ControllerMain.IsFinish() is
@@ -156,7 +156,7 @@ public class Youlianghui
             m_rewardVideoAd.LoadAd();
         };
 
-        Tools.Tools.PlatformCall(() => { _action(); }, () => { _action(); }, () => { __loadCB(true); __finishCB?.Invoke(); });
+        Tools.PlatformCall(() => { _action(); }, () => { _action(); }, () => { __loadCB(true); __finishCB?.Invoke(); });
     }
 
     public void LoadFeedAd(string __code, int __width, Action<bool> __loadCB, Action<int, int> __renderCB, Action __closeCB, Action<IAdsFeedHander> __handerCB, MonoBehaviour __mono)
@@ -177,13 +177,13 @@ public class Youlianghui
         };
 
         // With no ad platform, only a successful load is reported. Render and close never fire.
-        Tools.Tools.PlatformCall(() => { _action(); }, () => { _action(); }, () => { __loadCB(true); });
+        Tools.PlatformCall(() => { _action(); }, () => { _action(); }, () => { __loadCB(true); });
     }
 
 
     public void LoadBannerAd(string __code, Action __failCB, Action<IAdsBannerHander> __handerCB,  MonoBehaviour __mono)
     {
-        Tools.Tools.PlatformCall(() => { __handerCB(new YoulianghuiBannerAd(__code, __failCB)); }, () => { __handerCB(new YoulianghuiBannerAd(__code, __failCB)); });
+        Tools.PlatformCall(() => { __handerCB(new YoulianghuiBannerAd(__code, __failCB)); }, () => { __handerCB(new YoulianghuiBannerAd(__code, __failCB)); });
     }
 
     private IEnumerator LoadRewardVideoAd(Action<bool> __loadCB, bool __isDone, bool __reqPost)
@@ -252,7 +252,7 @@ public class Youlianghui
     {
         WWWForm _form = new WWWForm();
         _form.AddField("type", __type);
-        _form.AddField("xcode", Tools.Tools.AesEncrypt(m_md5+"|"+ControllerMain.GetMyGuidID(), "YOUR_AES_KEY"));
+        _form.AddField("xcode", Tools.AesEncrypt(m_md5+"|"+ControllerMain.GetMyGuidID(), "YOUR_AES_KEY"));
         return _form;
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Tencent.GDT;
-using Tools;
+using static Tools;
 
 /// <summary>
 /// m_destoryLevel is 0 before any show, 1 once shown, and 2 once hidden after showing. At 2,
@@ -40,7 +40,7 @@ public class YoulianghuiBannerAd : IUnifiedBannerAdListener, IAdsBannerHander
 
             // iOS takes the top margin as a fraction of screen height, e.g. 200 of 1920 gives
             // about 0.104. Android takes raw pixels plus the layer index.
-            Tools.Tools.PlatformCall(
+            Tools.PlatformCall(
                 () => { YoulianghuiShowBannerAd(m_bannerAd.GetIOSNativeView(), __marginTop / (float)Screen.height, 1, 0.15f); },
                 () =>
                 {
@@ -71,7 +71,7 @@ public class YoulianghuiBannerAd : IUnifiedBannerAdListener, IAdsBannerHander
         // The SDK ad is closed before the native view is removed.
         m_bannerAd.CloseAd();
 
-        Tools.Tools.PlatformCall(
+        Tools.PlatformCall(
             () => { YoulianghuiHideBannerAd(); },
             () =>
             {
@@ -104,7 +104,7 @@ public class YoulianghuiBannerAd : IUnifiedBannerAdListener, IAdsBannerHander
     /// </summary>
     public void Mark(int[] __color)
     {
-        Tools.Tools.PlatformCall(() => { YoulianghuiMarkBannerAd(__color); }, () =>
+        Tools.PlatformCall(() => { YoulianghuiMarkBannerAd(__color); }, () =>
         {
             using (AndroidJavaClass _unity = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
             {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Tencent.GDT;
-using Tools;
+using static Tools;
 
 /// <summary>
 /// Also a proxy for the Java listener interface, so the Android helper calls these methods by name.
@@ -34,7 +34,7 @@ public class YoulianghuiFeedAd : AndroidJavaProxy, IAdsFeedHander
 
         // iOS gets the width as a fraction of screen width, e.g. 540 of 1080 gives 0.5. Android
         // gets pixels and this proxy as the listener.
-        Tools.Tools.PlatformCall(() => { YoulianghuiLoadFeedAd(__code, 1f * __width / Screen.width); }, () =>
+        Tools.PlatformCall(() => { YoulianghuiLoadFeedAd(__code, 1f * __width / Screen.width); }, () =>
         {
             using (AndroidJavaClass _unity = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
             {
@@ -96,7 +96,7 @@ public class YoulianghuiFeedAd : AndroidJavaProxy, IAdsFeedHander
     {
         // iOS gets the margins as fractions of screen height and width. Android gets pixels and
         // isTop as 1 or 0.
-        Tools.Tools.PlatformCall(() => { YoulianghuiShowFeedAd(__display, 1f * __marginTop / Screen.height, 1f * __marginLeft / Screen.width, __isTop, __rect); }, () =>
+        Tools.PlatformCall(() => { YoulianghuiShowFeedAd(__display, 1f * __marginTop / Screen.height, 1f * __marginLeft / Screen.width, __isTop, __rect); }, () =>
         {
             using (AndroidJavaClass _unity = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
             {

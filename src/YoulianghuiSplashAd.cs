@@ -3,7 +3,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Tencent.GDT;
-using Tools;
+using static Tools;
 
 public class YoulianghuiSplashAd : ISplashAdListener
 {
@@ -52,7 +52,7 @@ public class YoulianghuiSplashAd : ISplashAdListener
     public void OnAdClosed()
     {
         // Only Android has a native container to remove. The other platforms get no action.
-        Tools.Tools.PlatformCall(null, () => { DestoryAdAndroid(); }, null);
+        Tools.PlatformCall(null, () => { DestoryAdAndroid(); }, null);
         m_closeCB?.Invoke();
     }
 
