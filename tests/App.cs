@@ -34,7 +34,11 @@ public sealed class App : IDisposable
         Until(() => Page<PageExam>() != null);
     }
 
-    public void Dispose() { GameServer.Stop(m_server); }
+    public void Dispose()
+    {
+        GameServer.Stop(m_server);
+        Directory.Delete(DataPath, true);
+    }
 
     /// <summary>Runs frames until the condition holds; fails after 30 s (the server answers in real time).</summary>
     public static void Until(Func<bool> __done)
