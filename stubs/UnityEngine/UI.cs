@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UI module (UnityEngine.UI), written for this machine: the members the
 // scripts touch, with their plain meaning. Nothing is drawn; a Text measures plainly (a character is
-// fontSize wide), a ScrollRect moves its content by the drags it is given.
+// fontSize wide), a ScrollRect moves its content by the drags it is given, a grid lays out its children.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -154,11 +154,32 @@ namespace UnityEngine.UI
         public RectOffset padding = new RectOffset();
     }
 
+    /// <summary>Lays its active children out in cells, constraintCount to a row from the top left, and makes
+    /// its rect as tall as its rows (the size fitter a list's content carries with it).</summary>
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
         public int constraintCount = 2;
+
+        void LateUpdate()
+        {
+            int _n = 0;
+            foreach (Transform _child in transform)
+            {
+                if (!_child.gameObject.activeSelf) continue;
+                var _cell = (RectTransform)_child;
+                _cell.anchorMin = _cell.anchorMax = new Vector2(0, 1);
+                _cell.sizeDelta = cellSize;
+                _cell.anchoredPosition = new Vector2(padding.left + _n % constraintCount * (cellSize.x + spacing.x) + cellSize.x * _cell.pivot.x,
+                    -padding.top - _n / constraintCount * (cellSize.y + spacing.y) - cellSize.y * (1 - _cell.pivot.y));
+                ++_n;
+            }
+            int _rows = (_n + constraintCount - 1) / constraintCount;
+            var _rect = (RectTransform)transform;
+            float _height = padding.top + padding.bottom + _rows * cellSize.y + System.Math.Max(0, _rows - 1) * spacing.y;
+            _rect.sizeDelta = new Vector2(_rect.sizeDelta.x, _rect.sizeDelta.y + _height - _rect.rect.height);
+        }
     }
 
     public class AspectRatioFitter : MonoBehaviour
