@@ -195,7 +195,7 @@ public class PageTaskList : MonoBehaviourEx
             m_xPageHelper.Reset();
         }
 
-        if (mine.Get<string>("is_kim") == "Y")
+        if (__first && mine.Get<string>("is_kim") == "Y")
         {
             string id = littleTask.Get<string>("id");
 
