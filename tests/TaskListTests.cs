@@ -1,0 +1,194 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The TaskList tab (PageTaskList, ItemTaskList): the list and its pages, the WKD task, installs and their rewards, the tab's buttons.</summary>
+[Collection("App")]
+public class TaskListTests
+{
+    // What the prefab holds and a placeholder cannot know: the scroll view shows the task list (its
+    // content, one row to a line) through its own rect, and its helper watches the scrolling.
+    static TaskListTests()
+    {
+        var _page = Resources.Load<GameObject>("TaskList").GetComponent<PageTaskList>();
+        var _scroll = _page.m_scrollRectHelper.GetComponent<ScrollRect>();
+        _scroll.content = (RectTransform)_page.m_taskList.transform;
+        _scroll.viewport = (RectTransform)_scroll.transform;
+        _page.m_scrollRectHelper.m_auto = true;
+        var _grid = _page.m_taskList.AddComponent<GridLayoutGroup>();
+        _grid.constraintCount = 1;
+        _grid.cellSize = new Vector2(1080, 240);
+    }
+
+    public TaskListTests(App __app) { }
+
+    static void Tab(string __id)
+    {
+        App.All<ItemBottomNavMenuList>().First(_i => _i.ID == __id).GetComponent<Button>().onClick.Invoke();
+        App.Frames(10);
+    }
+
+    /// <summary>Taps the TaskList tab (from the Exam tab) and waits for its first page.</summary>
+    static PageTaskList Open(int __rows)
+    {
+        Tab("Exam");
+        Tab("TaskList");
+        App.Until(() => App.Page<PageTaskList>() != null && Rows().Length == __rows);
+        App.Frames(2);
+        return App.Page<PageTaskList>();
+    }
+
+    static ItemTaskList[] Rows() { return App.All<ItemTaskList>().ToArray(); }
+
+    static void Back()
+    {
+        App.Until(() => !ControllerLoadBar.IsShow());
+        ControllerToast.Hide();
+        Tab("Exam");
+    }
+
+    /// <summary>A finger drags the list up by its whole height, as the event system sends it.</summary>
+    static void DragToBottom(PageTaskList __page)
+    {
+        var _target = __page.m_scrollRectHelper.gameObject;
+        var _data = new PointerEventData(null) { delta = new Vector2(0, __page.m_taskList.GetComponent<RectTransform>().rect.height) };
+        foreach (var _h in _target.GetComponents<IBeginDragHandler>()) _h.OnBeginDrag(_data);
+        foreach (var _h in _target.GetComponents<IDragHandler>()) _h.OnDrag(_data);
+        foreach (var _h in _target.GetComponents<IEndDragHandler>()) _h.OnEndDrag(_data);
+    }
+
+    static string Gold(PageTaskList __page) { return __page.m_gold.text; }
+
+    /// <summary>Runs as the seeded user 1 (is_kim "Y", task 1 done), then back as the visitor.</summary>
+    static void AsSeededUser(Action __test)
+    {
+        string _visitor = Tools.ReadFile("guid");
+        var _loading = new GameObject().AddComponent<PageLoading>();
+        try
+        {
+            Tools.SaveFile("guid", "1^5eed0b0d1^5eed0un1");
+            _loading.BeginGame();
+            JsonDataBuilder.CleanBuffer();
+            __test();
+        }
+        finally
+        {
+            Tools.SaveFile("guid", _visitor);
+            _loading.BeginGame();
+            JsonDataBuilder.CleanBuffer();
+            UnityEngine.Object.Destroy(_loading.gameObject);
+        }
+    }
+
+    [Fact]
+    public void ListShowsTheTasksByOrderAndLoadsTheNextPageAtTheBottom()
+    {
+        var _page = Open(12);
+        var _rows = Rows();
+        Assert.Equal("下载玩客答题", _rows[0].m_title.text);
+        Assert.Equal("下载玩客答题并答对1题", _rows[0].m_detail.text);
+        Assert.Equal("+2金币", _rows[0].m_cost.text);
+        App.Until(() => _rows[0].m_pic.texture.width == 64);
+        Assert.Equal(new[] { "下载蚂蚁灯谜", "下载小猪快跑" }, _rows.Skip(1).Take(2).Select(_r => _r.m_title.text));
+        Assert.DoesNotContain(_rows, _r => _r.m_title.text.Contains("大咖答题"));
+
+        DragToBottom(_page);
+        App.Until(() => Rows().Length == 14);
+        Assert.Equal("黄瓜知识每日签到", Rows()[13].m_title.text);
+        App.Frames(2);
+        DragToBottom(_page);
+        App.Frames(30);
+        Assert.Equal(14, Rows().Length);
+        Back();
+    }
+
+    [Fact]
+    public void UserWithIsKimSeesTheWkdTaskFirst()
+    {
+        AsSeededUser(() =>
+        {
+            Open(13);
+            var _rows = Rows();
+            Assert.Equal(new[] { "下载玩客答题", "下载玩客答题" }, _rows.Take(2).Select(_r => _r.m_title.text));
+            Assert.Equal("+2金币", _rows[0].m_cost.text);
+            Assert.Equal("安装", _rows[0].m_install.name.text);
+            Assert.Equal("已安装", _rows.First(_r => _r.m_title.text == "下载蚂蚁灯谜").m_install.name.text);
+            Back();
+        });
+    }
+
+    [Fact]
+    public void WkdRowAppearsOnceHoweverManyPagesLoad()
+    {
+        AsSeededUser(() =>
+        {
+            var _page = Open(13);
+            DragToBottom(_page);
+            App.Until(() => Rows().Any(_r => _r.m_title.text == "黄瓜知识每日签到"));
+            App.Frames(2);
+            DragToBottom(_page);
+            App.Frames(30);
+            Assert.Equal(15, Rows().Length);
+            Assert.Equal(2, Rows().Count(_r => _r.m_title.text == "下载玩客答题"));
+            Back();
+        });
+    }
+
+    [Fact]
+    public void InstallingATaskPaysItsRewardAndReloadsTheFirstPage()
+    {
+        var _page = Open(12);
+        DragToBottom(_page);
+        App.Until(() => Rows().Length == 14);
+        var _row = Rows().First(_r => _r.m_install.name.text == "安装");
+        var _other = Rows().Last(_r => _r.m_install.name.text == "安装");
+        string _id = _row.ID, _title = _row.m_title.text;
+        string _before = Gold(_page);
+        float _gold = float.Parse(_before.Split('：')[1]), _cost = float.Parse(_row.m_cost.text.Trim('+', '金', '币'));
+
+        _row.m_submit.onClick.Invoke();
+        Assert.True(ItemTaskList.m_busy);
+        _other.m_submit.onClick.Invoke();
+        Assert.Contains("下载中，请稍后", App.Screen());
+
+        // The phone's download service reports through the page's proxy.
+        object _proxy = typeof(PageTaskList).GetField("m_updateHelper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_page);
+        Action<int> _progress = __p => _proxy.GetType().GetMethod("OnProgress").Invoke(_proxy, new object[] { __p });
+        _progress(50);
+        Assert.Equal(_row.m_install.background.rectTransform.rect.width / 2, _row.m_install.pross.sizeDelta.x, 1);
+        _progress(100);
+        Assert.False(ItemTaskList.m_busy);
+        Assert.Equal("已安装", _row.m_install.name.text);
+
+        App.Until(() => Rows().Length == 12 && Gold(_page) != _before);
+        Assert.Equal(Tools.FixNumber(_gold + _cost, 3), float.Parse(Gold(_page).Split('：')[1]), 3);
+        Assert.Equal("已安装", Rows().First(_r => _r.ID == _id).m_install.name.text);
+        Assert.Equal(_title, Rows().First(_r => _r.ID == _id).m_title.text);
+        Back();
+    }
+
+    [Fact]
+    public void HongbaoButtonPaysAPacketAndTaskButtonKeepsTheTab()
+    {
+        var _page = Open(12);
+        _page.m_task.onClick.Invoke();
+        App.Frames(10);
+        Assert.Same(_page, App.Page<PageTaskList>());
+        string _before = Gold(_page);
+        float _gold = float.Parse(_before.Split('：')[1]);
+
+        _page.m_hongbao.onClick.Invoke();
+        App.Until(() => App.All<ItemHongbaoList>().Count() == 10);
+        App.All<ItemHongbaoList>().First().GetComponent<Button>().onClick.Invoke();
+        App.Until(() => App.Screen().Contains("恭喜获得"));
+        Assert.False(ControllerFrontBar.IsShow());
+        string _prize = App.Screen().Split('\n').First(_t => _t.StartsWith("恭喜获得"))[4..^2];
+        App.Until(() => Gold(_page) != _before);
+        Assert.Equal(_gold + float.Parse(_prize), float.Parse(Gold(_page).Split('：')[1]), 3);
+        Back();
+    }
+}
