@@ -38,17 +38,25 @@ public class TaskListTests
         Tab("Exam");
         Tab("TaskList");
         App.Until(() => App.Page<PageTaskList>() != null && Rows().Length == __rows);
-        App.Frames(2);
+        Settle();
         return App.Page<PageTaskList>();
     }
 
     static ItemTaskList[] Rows() { return App.All<ItemTaskList>().ToArray(); }
 
+    /// <summary>Waits until no page request is on its way (MonoBehaviourEx's shared post state): a tap meanwhile is refused.</summary>
+    static void Settle()
+    {
+        object _posting = typeof(MonoBehaviourEx).GetField("m_postHelper", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        App.Until(() => !(bool)_posting.GetType().GetField("Busy").GetValue(_posting));
+    }
+
     static void Back()
     {
-        App.Until(() => !ControllerLoadBar.IsShow());
+        Settle();
         ControllerToast.Hide();
         Tab("Exam");
+        Settle();
     }
 
     /// <summary>A finger drags the list up by its whole height, as the event system sends it.</summary>
@@ -63,11 +71,12 @@ public class TaskListTests
 
     static string Gold(PageTaskList __page) { return __page.m_gold.text; }
 
-    /// <summary>Runs as the seeded user 1 (is_kim "Y", task 1 done), then back as the visitor.</summary>
+    /// <summary>Runs as the seeded user 1 (is_kim "Y", task 1 done), then back as the visitor on the Exam tab.</summary>
     static void AsSeededUser(Action __test)
     {
         string _visitor = Tools.ReadFile("guid");
         var _loading = new GameObject().AddComponent<PageLoading>();
+        Settle();
         try
         {
             Tools.SaveFile("guid", "1^5eed0b0d1^5eed0un1");
@@ -81,6 +90,7 @@ public class TaskListTests
             _loading.BeginGame();
             JsonDataBuilder.CleanBuffer();
             UnityEngine.Object.Destroy(_loading.gameObject);
+            Back();
         }
     }
 
@@ -117,7 +127,6 @@ public class TaskListTests
             Assert.Equal("+2金币", _rows[0].m_cost.text);
             Assert.Equal("安装", _rows[0].m_install.name.text);
             Assert.Equal("已安装", _rows.First(_r => _r.m_title.text == "下载蚂蚁灯谜").m_install.name.text);
-            Back();
         });
     }
 
@@ -134,7 +143,6 @@ public class TaskListTests
             App.Frames(30);
             Assert.Equal(15, Rows().Length);
             Assert.Equal(2, Rows().Count(_r => _r.m_title.text == "下载玩客答题"));
-            Back();
         });
     }
 
@@ -160,6 +168,7 @@ public class TaskListTests
         Action<int> _progress = __p => _proxy.GetType().GetMethod("OnProgress").Invoke(_proxy, new object[] { __p });
         _progress(50);
         Assert.Equal(_row.m_install.background.rectTransform.rect.width / 2, _row.m_install.pross.sizeDelta.x, 1);
+        Settle();
         _progress(100);
         Assert.False(ItemTaskList.m_busy);
         Assert.Equal("已安装", _row.m_install.name.text);
@@ -183,6 +192,7 @@ public class TaskListTests
 
         _page.m_hongbao.onClick.Invoke();
         App.Until(() => App.All<ItemHongbaoList>().Count() == 10);
+        Settle();
         App.All<ItemHongbaoList>().First().GetComponent<Button>().onClick.Invoke();
         App.Until(() => App.Screen().Contains("恭喜获得"));
         Assert.False(ControllerFrontBar.IsShow());
