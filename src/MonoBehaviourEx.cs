@@ -526,7 +526,7 @@ public class MonoBehaviourEx : MonoBehaviour
     {
         yield return new WaitForSeconds(1.0f);
         string value = "Wait";
-        using (AndroidJavaClass jc = new AndroidJavaClass("com.ixtevia.duozan.wxapi.WXEntryActivity"))
+        using (AndroidJavaClass jc = new AndroidJavaClass(ConfigMain.GetPacketName("wxapi.WXEntryActivity")))
         {
             value = jc.GetStatic<string>("ComdKey");
         }

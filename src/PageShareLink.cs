@@ -123,7 +123,7 @@ public class PageShareLink : MonoBehaviourEx {
 
         m_submit.target1.SetActive(true);
 
-        ControllerTopNav.SetXTypeTemp(ControllerTopNav.Transition.Normal);
+        ControllerTopNav.SetXTypeTemp(GetXType());
     }
 
     private void SetImage(string __url){
