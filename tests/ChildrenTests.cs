@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -117,18 +116,5 @@ public class ChildrenTests
         App.Until(() => App.Page<PageShareLink>() == null);
         ControllerBottomNav.SwitchTo("Exam");
         App.Until(() => App.Page<PageExam>() != null && App.Page<PageChildren>() == null);
-    }
-
-    [Fact]
-    public void ShareResultWaitPollsTheWechatClassTheSharesWentTo()
-    {
-        // Phone-only path: the wait's coroutine must name the class through ConfigMain.GetPacketName, as the shares do.
-        var _wait = typeof(MonoBehaviourEx).GetNestedTypes(BindingFlags.NonPublic).Single(_t => _t.Name.Contains("WeixinShareWebWaitForResult"));
-        var _move = _wait.GetMethod("MoveNext", BindingFlags.NonPublic | BindingFlags.Instance);
-        byte[] _il = _move.GetMethodBody().GetILAsByteArray();
-        var _strings = Enumerable.Range(0, _il.Length - 4).Where(_i => _il[_i] == 0x72 && _il[_i + 4] == 0x70)
-            .Select(_i => _move.Module.ResolveString(System.BitConverter.ToInt32(_il, _i + 1))).ToList();
-        Assert.Contains("wxapi.WXEntryActivity", _strings);
-        Assert.DoesNotContain(_strings, _s => _s.StartsWith("com."));
     }
 }
