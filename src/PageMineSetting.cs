@@ -8,7 +8,7 @@ using UnityEngine.Networking;
 using LitJson;
 
 /// <summary>
-/// Account binding page: lists WeChat and local login entries from the GetMineAdmin reply and
+/// Account binding page: lists WeChat, phone and local login entries from the GetMineAdmin reply and
 /// offers logout only for a WeChat session.
 /// </summary>
 public class PageMineSetting : MonoBehaviourEx, PageCheckPhone.IPageCheckPhone
@@ -178,6 +178,7 @@ public class PageMineSetting : MonoBehaviourEx, PageCheckPhone.IPageCheckPhone
         //微信
         AddLoginListItem("A","微信(未绑定)",false,true,true);
       }
+      AddLoginListItem("C",m_myPhone != "" ? "手机登录" : "手机(未绑定)",m_myPhone != "",m_myPhone == "");
 
       if(m_loginType == "weixin"){
         //本机
