@@ -10,7 +10,7 @@ public class MissingPagesTests
     public MissingPagesTests(App __app) { }
 
     private const string SeedUser = "1^5eed0b0d1^5eed0un1";
-    private const string VipUser = "6^5eed0b0d6^5eed0un6";
+    private const string VipUser = "8^5eed0b0d8^5eed0un8";
 
     private static void Tab(string __id) { App.All<ItemBottomNavMenuList>().First(_i => _i.ID == __id).GetComponent<Button>().onClick.Invoke(); }
     private static void Menu(string __id) { App.All<ItemMenuList>().First(_i => _i.ID == __id).m_button.onClick.Invoke(); }
