@@ -35,6 +35,7 @@ namespace UnityEngine
         internal int m_waitFrame;
         internal float m_resumeAt;
         internal bool m_done;
+        internal Coroutine m_nested;
     }
 
     public static class Time
@@ -131,7 +132,7 @@ namespace UnityEngine
                 return;
             }
             object _y = __c.m_routine.Current;
-            if (_y is IEnumerator _nested) _y = StartCoroutine(__c.m_owner, _nested);
+            if (_y is IEnumerator _nested) _y = __c.m_nested = StartCoroutine(__c.m_owner, _nested);
             __c.m_wait = _y;
             __c.m_waitFrame = _y is WaitForEndOfFrame && !m_endOfFrame ? Time.frameCount - 1 : Time.frameCount;
             if (_y is WaitForSeconds _s) __c.m_resumeAt = Time.time + _s.m_seconds;
@@ -143,9 +144,10 @@ namespace UnityEngine
             m_coroutines.Remove(__c);
         }
 
+        /// <summary>A nested IEnumerator runs as part of the coroutine that yielded it, so it stops with it.</summary>
         internal static void StopCoroutine(Coroutine __c)
         {
-            if (__c != null) Finish(__c);
+            for (; __c != null; __c = __c.m_nested) Finish(__c);
         }
 
         internal static void StopCoroutines(MonoBehaviour __owner)
