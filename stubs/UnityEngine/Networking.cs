@@ -22,8 +22,9 @@ namespace UnityEngine
         {
             if (m_files.Count == 0) return new FormUrlEncodedContent(m_fields);
             var _multi = new MultipartFormDataContent();
-            foreach (var _f in m_fields) _multi.Add(new StringContent(_f.Value), _f.Key);
-            foreach (var _f in m_files) _multi.Add(new ByteArrayContent(_f.data), _f.name, _f.fileName);
+            // Part names quoted as multipart forms write them (HttpClient would leave them bare).
+            foreach (var _f in m_fields) _multi.Add(new StringContent(_f.Value), "\"" + _f.Key + "\"");
+            foreach (var _f in m_files) _multi.Add(new ByteArrayContent(_f.data), "\"" + _f.name + "\"", _f.fileName);
             return _multi;
         }
     }
