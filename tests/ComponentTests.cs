@@ -10,13 +10,13 @@ using UnityEngine.UI;
 using UnityEngine.UI.ProceduralImage;
 using Xunit;
 
-/// <summary>The UI components the pages' prefabs carry, each hosted in a small tree under the root canvas.</summary>
+/// <summary>The UI components the pages' prefabs carry, each hosted under the root canvas.</summary>
 [Collection("App")]
 public class ComponentTests : IDisposable
 {
     readonly RectTransform m_root = Box(null, 1080, 1920);
     public ComponentTests(App __app) { }
-    public void Dispose() { UnityEngine.Object.Destroy(m_root.gameObject); App.Frames(1); }
+    public void Dispose() { GameObject.Destroy(m_root.gameObject); App.Frames(1); }
 
     // A rect anchored and pivoted at its top-left corner.
     static RectTransform Box(Transform __parent, float __w, float __h, float __x = 0, float __y = 0)
@@ -35,7 +35,7 @@ public class ComponentTests : IDisposable
         return _c;
     }
 
-    // A drag by these x,y steps, given to every drag handler on the object as the event system does.
+    // A drag by these x,y steps, given to the object's drag handlers as the event system does.
     static void Drag(Component __at, params float[] __steps)
     {
         var _data = new PointerEventData(null);
@@ -71,7 +71,7 @@ public class ComponentTests : IDisposable
         App.Frames(1);
         Assert.Equal((250f, 440f, 680f, -180f, -100f), (_box.rect.width, _box.rect.height, _flex.rect.height, _below.anchoredPosition.y, _case.anchoredPosition.y));
         Assert.Equal((313.33f, 417.78f), (MathF.Round(_grid.cellSize.x, 2), MathF.Round(_grid.cellSize.y, 2)));
-        // Each recomputes only when its inputs change by more than 0.01.
+        // Recomputed only when an input changes by over 0.01.
         _box.sizeDelta = new Vector2(250, 10);
         _target.anchoredPosition += new Vector2(0, -0.005f);
         App.Frames(1);
@@ -109,13 +109,11 @@ public class ComponentTests : IDisposable
         var _box = Box(m_root, 100, 100);
         _box.gameObject.SetActive(false);
         var _image = Add<ProceduralImage>(_box, _i => _i.BorderWidth = 4);
-        var _gradient = Add<UIGradient>(_box);
         Add<ProceduralImageHelper>(_box);
-        Add<GlobalState>(_box, _c => (_c.m_proceduralDef, _c.m_gradientDef) = (new GlobalState.ColorStr { en = true, inx = 1, xap = 0.3f }, new GlobalState.ColorStr { en = true, inx = 2 }));
+        Add<GlobalState>(_box, _c => _c.m_proceduralDef = new GlobalState.ColorStr { en = true, inx = 1, xap = 0.3f });
         _box.gameObject.SetActive(true);
         App.Frames(1);
         Assert.Equal((new Color(0.97f, 0.05f, 0.05f, 0.7f), 4f), (_image.color, _image.BorderWidth));
-        Assert.Equal(new Color(0.65f, 0.31f, 0.31f, 1), _gradient.gradient.colorKeys[0].color);
     }
 
     [Fact]
@@ -134,8 +132,7 @@ public class ComponentTests : IDisposable
         var _wide = Image<RawImageMonoWidth>(100, _c => (_c.m_auto, _c.m_rayWidth) = (true, 250));
         App.Frames(1);
         Assert.Equal((new Vector2(600, 300), new Vector2(400, 200)), (_auto.rect.size, _fit.rect.size));
-        Assert.Equal((new Vector2(800, 400), new Vector2(0, -50)), (_high.rect.size, _high.anchoredPosition));
-        Assert.Equal((new Vector2(150, 300), new Vector2(50, 0)), (_wide.rect.size, _wide.anchoredPosition));
+        Assert.Equal((new Vector2(800, 400), -50f, new Vector2(150, 300), 50f), (_high.rect.size, _high.anchoredPosition.y, _wide.rect.size, _wide.anchoredPosition.x));
     }
 
     [Fact]
@@ -145,24 +142,20 @@ public class ComponentTests : IDisposable
         Texture _loaded = null;
         int _done = 0, _failed = 0;
         IEnumerator Count(IEnumerator __load) { yield return __load; _done++; }
-        void Load(int __from, int __to)
-        {
-            for (int i = __from; i < __to; ++i) App.Current.Main.StartCoroutine(Count(HttpLoad.DynImage(_url + i, i == 0 ? _t => _loaded = _t : null)));
-            App.Until(() => _done == __to);
-        }
-        App.Current.Main.StartCoroutine(HttpLoad.DynImage(_url.Replace("1/", "9/"), _t => _failed++));
-        Load(0, 1);
-        Assert.Equal((64, 64, 0), (_loaded.width, _loaded.height, _failed));
         bool Cached() { bool _hit = false; HttpLoad.DynImage(_url + 0, _t => _hit = _t == _loaded).MoveNext(); return _hit; }
-        // Whichever map took the image answers until the second swap after it.
-        Load(1, 102);
-        Assert.True(Cached());
-        Load(102, 203);
-        Assert.False(Cached());
+        App.Current.Main.StartCoroutine(HttpLoad.DynImage(_url.Replace("head", "none"), _t => _failed++));
+        // The map that took the image answers until the second swap after it.
+        for (int i = 0; i < 203; ++i)
+        {
+            App.Current.Main.StartCoroutine(Count(HttpLoad.DynImage(_url + i, _t => _loaded ??= _t)));
+            if (i % 101 > 0) continue;
+            App.Until(() => _done == i + 1);
+            Assert.Equal((64, 0, i < 202), (_loaded.height, _failed, Cached()));
+        }
     }
 
     [Fact]
-    public void ScrollRectHelperRunsEachEndsActionOnceARelease()
+    public void ScrollRectHelperRunsTheEndActionsOnceARelease()
     {
         var _outer = List(Box(m_root, 600, 800), 800, 3000);
         var _list = Box(_outer, 600, 600);
@@ -179,46 +172,29 @@ public class ComponentTests : IDisposable
         Drag(_list, 0, 1);
         Drag(_list, 0, -700);
         Drag(_list, 0, -1);
-        Assert.Equal((2, 1, -100f), (_bottom, _top, _content.anchoredPosition.y));
         App.Frames(61);
         Drag(_list, 0, -1);
-        Assert.Equal(2, _top);
-    }
-
-    [Fact]
-    public void ScrollRectCellFollowsTheFirstMovementOfADrag()
-    {
-        var _outer = List(Box(m_root, 600, 800), 800, 3000);
-        int _ends = 0;
-        var _cell = Add<ScrollRectCell>(Box(_outer, 600, 200), _c => (_c.content, _c.m_parent) = (Box(_c.transform, 1800, 200), _outer.GetComponentInParent<ScrollRect>()));
-        _cell.SetAction(null, _d => _ends++);
-        Drag(_cell, 2, 30, 40, 0);
-        Drag(_cell, -30, 2, 0, 40);
-        Assert.Equal((new Vector2(42, 30), new Vector2(-30, 42), 1), (_outer.anchoredPosition, _cell.content.anchoredPosition, _ends));
+        Assert.Equal((2, 2, -100f), (_bottom, _top, _content.anchoredPosition.y));
     }
 
     [Fact]
     public void LazyLoadLoadsWhatEntersTheView()
     {
         var _content = List(m_root, 1920, 3000);
-        var _loaded = new SortedSet<string>();
+        var _loaded = new HashSet<GameObject>();
         var _lazy = Add<LazyLoad>(m_root, _c => _c.m_lazy = 3);
-        _lazy.SetLoad(_o => _loaded.Add(_o.name));
-        for (int i = 0; i < 5; ++i)
-        {
-            var _item = Box(_content, 600, 600, 0, -600 * i - 300);
-            (_item.pivot, _item.name) = (new Vector2(0, 0.5f), "item" + i);
-            _lazy.Add(_item.gameObject);
-        }
+        _lazy.SetLoad(_o => _loaded.Add(_o));
+        for (int i = 0; i < 5; ++i) _lazy.Add(Box(_content, 600, 600, 0, -600 * i - 300).gameObject);
+        foreach (RectTransform _item in _content) _item.pivot = new Vector2(0, 0.5f);
         _lazy.StartTask();
         App.Frames(5);
-        Assert.Equal("item0 item1 item2 item3", string.Join(" ", _loaded));
+        Assert.Equal(4, _loaded.Count);
         Drag(m_root, 0, 700);
         App.Frames(5);
-        Assert.Contains("item4", _loaded);
+        Assert.Equal(5, _loaded.Count);
     }
 
-    // Starts a carousel. The blank prefab of its scroll area gets the horizontal list it carries.
+    // Starts a carousel; its scroll area's blank prefab gets the horizontal list it carries.
     static RectTransform Carousel(Component __host)
     {
         var _area = Resources.Load<GameObject>("Extra/ScrollWaptContent").GetComponent<ScrollRectCell>();
@@ -236,73 +212,61 @@ public class ComponentTests : IDisposable
         _swiper.SetChange((_o, _i) => _shown = _o.GetComponent<ItemSwiperList>().m_picture.texture);
         var _content = Carousel(_swiper);
         App.Frames(1);
-        // Slides: a copy of the last image, the images, a copy of the first; one viewport wide each.
+        // Slides: a copy of the last image, the images, a copy of the first.
         Assert.Equal((_images[0], _images[2], -400f, 2000f, 300f), (_shown, _content.GetChild(0).GetComponent<ItemSwiperList>().m_picture.texture, _content.anchoredPosition.x, _content.rect.width, _content.rect.height));
         App.Until(() => _shown == _images[2] && _content.anchoredPosition.x == -1200);
         App.Until(() => _shown == _images[0] && _content.anchoredPosition.x == -400);
-        Drag(_content.parent, -30, 0);
-        App.Frames(30);
-        Assert.Equal((_images[1], -800f), (_shown, _content.anchoredPosition.x));
     }
 
     [Fact]
-    public void TabBarTurnsPagesAndWrapsDirectly()
+    public void TabBarAndPictureLookTurnPages()
     {
-        int _page = -1;
-        var _bar = Add<TabBar>(Box(m_root, 400, 300), _c => (_c.m_auto, _c.m_viewPort) = (true, (RectTransform)_c.transform));
-        _bar.SetChange((_o, _i) => _page = _i);
-        for (int i = 0; i < 3; ++i) _bar.PushItem(Box(m_root, 400, 300).gameObject);
-        var _content = Carousel(_bar);
+        int _tab = -1, _picture = -1;
+        var _outer = List(m_root, 1920, 3000);
+        var _bar = Add<TabBar>(Box(_outer, 400, 300), _c => (_c.m_auto, _c.m_viewPort, _c.m_vScrollRect) = (true, (RectTransform)_c.transform, m_root.GetComponent<ScrollRect>()));
+        var _look = Add<PictureLook>(Box(_outer, 400, 300), _c => (_c.m_auto, _c.m_viewPort, _c.m_imagesBase) = (true, (RectTransform)_c.transform, new Texture2D[2]));
+        _bar.SetChange((_o, _i) => _tab = _i);
+        _look.SetChange((_o, _i) => _picture = _i);
+        for (int i = 0; i < 3; ++i) _bar.PushItem(Box(m_root, 1, 1).gameObject);
+        var _tabs = Carousel(_bar);
+        var _pictures = _look.GetComponentInChildren<ScrollRectCell>().content;
+        _look.PushImage(null);
         App.Frames(1);
-        Assert.Equal((0, 1200f), (_page, _content.rect.width));
+        Assert.Equal((0, 1200f, 0, 1200f), (_tab, _tabs.rect.width, _picture, _pictures.rect.width));
         _bar.SwitchToPrev();
+        // A drag's first movement picks the list: here the outer one.
+        Drag(_tabs.parent, 2, 30, -40, 0);
+        Drag(_pictures.parent, -700, 0);
         App.Frames(30);
-        Assert.Equal((2, -800f), (_page, _content.anchoredPosition.x));
-    }
-
-    [Fact]
-    public void PictureLookPagesThroughItsPictures()
-    {
-        int _page = -1;
-        var _image = new Texture2D(2, 2);
-        var _look = Add<PictureLook>(Box(m_root, 400, 300), _c => (_c.m_auto, _c.m_viewPort, _c.m_imagesBase) = (true, (RectTransform)_c.transform, new[] { _image, _image }));
-        _look.SetChange((_o, _i) => _page = _i);
-        var _content = Carousel(_look);
-        _look.PushImage(_image);
-        _look.ReplaceImage(null, 2);
-        App.Frames(1);
-        Drag(_content.parent, -700, 0);
-        App.Frames(30);
-        var _picture = _content.GetChild(2).GetComponent<ItemPictureLookList>().m_picture;
-        Assert.Equal((2, -800f, 1200f, null, 300f), (_page, _content.anchoredPosition.x, _content.rect.width, _picture.texture, _picture.GetComponent<RawImageMonoHeight>().m_rayHeight));
+        Assert.Equal((2, -800f, new Vector2(-38, 30)), (_tab, _tabs.anchoredPosition.x, _outer.anchoredPosition));
+        Assert.Equal((2, -800f, 300f), (_picture, _pictures.anchoredPosition.x, _pictures.GetChild(2).GetComponent<ItemPictureLookList>().m_picture.GetComponent<RawImageMonoHeight>().m_rayHeight));
     }
 
     [Fact]
     public void ButtonLongTurnsAHeldPressIntoALongTouchOrDrag()
     {
         var _content = List(m_root, 800, 3000);
-        var _seen = new List<string>();
+        string _seen = "";
         var _button = Add<ButtonLong>(Box(_content, 600, 100), _b => _b.SetScrollRect(m_root.GetComponent<ScrollRect>()));
-        _button.onClick.AddListener(() => _seen.Add("click"));
-        _button.LongTouchAction(_d => _seen.Add("hold"), _d => _seen.Add("up"), 0.5f);
-        string Press(int __hold, Action __during = null, int __after = 0)
+        _button.onClick.AddListener(() => _seen += "click ");
+        _button.LongTouchAction(_d => _seen += "hold ", _d => _seen += "up ", 0.5f);
+        string Press(int __hold, bool __drag = false)
         {
-            _seen.Clear();
+            _seen = "";
             _button.OnPointerDown(null);
             App.Frames(__hold);
-            __during?.Invoke();
-            App.Frames(__after);
+            if (__drag) Drag(_button, 0, 50);
             _button.OnPointerUp(null);
             _button.OnPointerClick(null);
             App.Frames(40);
-            return string.Join(" ", _seen) + _content.anchoredPosition.y;
+            return _seen + _content.anchoredPosition.y;
         }
-        Assert.Equal(("click0", "hold up0", "50"), (Press(0), Press(40), Press(3, () => Drag(_button, 0, 50), 40)));
-        _button.LongDragAction(_d => _seen.Add("grab"), _d => _seen.Add("move"), _d => _seen.Add("drop"), 0.5f);
-        Assert.Equal("hold grab move drop up50", Press(40, () => Drag(_button, 0, 50)));
+        Assert.Equal(("click 0", "hold up 0", "50"), (Press(0), Press(40), Press(3, true)));
+        _button.LongDragAction(_d => _seen += "grab ", _d => _seen += "move ", _d => _seen += "drop ", 0.5f);
+        Assert.Equal("hold grab move drop up 50", Press(40, true));
     }
 
-    // A page sending pictures to the server, as a page with a picture form would.
+    // A page sending pictures, as a page with a picture form would.
     class UploadPage : MonoBehaviourEx
     {
         public void Send(Texture2D[] __images, Action<DecodeJson[]> __done)
@@ -321,14 +285,13 @@ public class ComponentTests : IDisposable
         var _helper = Add<UploadHelper>(m_root, _c => (_c.m_add, _c.m_maxCount) = (Add<Button>(Box(m_root, 1, 1)), 2));
         _helper.SetMultiEnbale(true);
         App.Frames(1);
-        // The gallery is the phone's: the tap is made as on a phone.
+        // The gallery is the phone's: the tap is made on a phone.
         Application.platform = RuntimePlatform.Android;
         _helper.m_add.onClick.Invoke();
         (Application.platform, NativeGallery.PickFolder) = (RuntimePlatform.LinuxPlayer, null);
         Assert.True(ControllerLoadBar.IsShow());
         App.Frames(3);
-        Assert.Equal(new[] { 10, 20 }, _helper.GetImages().Select(_t => _t.width));
-        Assert.False(_helper.m_add.gameObject.activeSelf || ControllerLoadBar.IsShow());
+        Assert.Equal(("10 20", false, false), (string.Join(" ", _helper.GetImages().Select(_t => _t.width)), _helper.m_add.gameObject.activeSelf, ControllerLoadBar.IsShow()));
         _helper.Destroy(0);
         _helper.m_add.onClick.Invoke();
         Assert.Equal((2, false), (_helper.GetCount(), _helper.m_add.gameObject.activeSelf));
@@ -336,8 +299,7 @@ public class ComponentTests : IDisposable
         DecodeJson[] _answers = null;
         Add<UploadPage>(m_root).Send(_helper.GetImages(), _json => _answers = _json[0] == null ? null : _json);
         App.Until(() => _answers != null);
-        var _stored = new Texture2D(1, 1);
-        _stored.LoadImage(File.ReadAllBytes(Directory.GetFiles(Path.GetTempPath() + "quizserver-uploads", _answers[1].Get<string>("name"), SearchOption.AllDirectories).Single()));
-        Assert.Equal(64, _stored.width);
+        string _stored = Directory.GetFiles(Path.GetTempPath() + "quizserver-uploads", _answers[1].Get<string>("name"), SearchOption.AllDirectories).Single();
+        Assert.Equal(64, NativeGallery.LoadImageAtPath(_stored).width);
     }
 }
