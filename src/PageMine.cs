@@ -87,6 +87,7 @@ public class PageMine : MonoBehaviourEx,
 	public DatStr m_gold;
 	public Dat2Str m_money;
 	public TaskStr m_taskList;
+	public MailStr m_mail;
 
 	private UpdateHelper m_updateHelper;
 	private struct MulAnalysisStr {
@@ -120,6 +121,9 @@ public class PageMine : MonoBehaviourEx,
 		});
 		m_note.onClick.AddListener(()=>{
 			ControllerMain.PushCanvas("Note",null,PageBack);
+		});
+		m_mail.submit.onClick.AddListener(()=>{
+			ControllerMain.PushCanvas("Mail",null,PageBack);
 		});
 		m_login.onClick.AddListener(()=>{
 			WeixinGetData(AnalysisWeixinGetData);
