@@ -69,4 +69,70 @@ public class UnopenedTests
             Assert.All(App.All<ItemMailList>(), _r => Assert.False(_r.m_new.activeSelf));
         });
     }
+
+    /// <summary>A new WeChat-bound account, logged in as PageMine does after the phone's WeChat login.</summary>
+    private static string WeixinUser()
+    {
+        string _guid = null;
+        var _data = new JsonData { ["passbook"] = "unopened-" + Guid.NewGuid().ToString("N"), ["pass"] = "weixin", ["passbookBack"] = "oUnopened", ["nickname"] = "微信买家" };
+        App.Current.Main.StartCoroutine(HttpLoad.DynPost(ControllerMain.GetPostUrl("admin_fastLogin"), ControllerMain.BuildPostData(_data),
+            _r => _guid = Tools.GetVisibleJson(_r.downloadHandler.text).Get<string>("guid")));
+        App.Until(() => _guid != null);
+        return _guid;
+    }
+
+    private static PageProcurator Procurator(Func<PageProcurator, bool> __ready)
+    {
+        ControllerMain.PushCanvas("Procurator");
+        App.Until(() => App.Page<PageProcurator>() != null && __ready(App.Page<PageProcurator>()));
+        return App.Page<PageProcurator>();
+    }
+
+    [Fact]
+    public void ProcuratorOrdersThroughWechatPayAndIsNeverPaidHere()
+    {
+        string _guid = WeixinUser();
+        As(_guid, () =>
+        {
+            var _page = Procurator(_p => _p.m_submit.text.text == "199元成为永久城市合伙人");
+            Assert.Equal("城市合伙人", Title());
+            Assert.True(_page.m_submit.target.activeSelf);
+            Assert.False(_page.m_children.target.activeSelf);
+            Assert.Contains("您都能获得充值金额的10%提成", _page.m_detail.text);
+            _page.m_submit.submit.onClick.Invoke();
+            Assert.Equal("是否确定开通城市合伙人？", App.All<ControllerMessageBar>().Single().m_message.text);
+            App.Frames(1);
+            App.All<ControllerMessageBar>().Single().m_submitOK.onClick.Invoke();
+            string _order = "WeChat Pay: would order 199 yuan for user " + _guid.Split('^')[0] + " (temp_chongzhi); payment happens only on a phone";
+            App.Until(() => GameServer.Outbox.Contains(_order));
+            App.Frames(200);
+            Assert.DoesNotContain(App.All<ControllerToast>(), _t => _t.m_message.text == "支付完成");
+            Back();
+            App.Until(() => App.Page<PageProcurator>() == null);
+            JsonDataBuilder.CleanBuffer(JsonDataBuilder.LazyType.GetMineAdmin);
+            Assert.False(Procurator(_p => _p.m_submit.text.text != "").m_children.target.activeSelf);
+        });
+    }
+
+    [Fact]
+    public void ProcuratorSendsALocalUserToTheSettingsInsteadOfBuying()
+    {
+        As(null, () =>
+        {
+            Procurator(_p => _p.m_submit.text.text != "").m_submit.submit.onClick.Invoke();
+            App.Until(() => App.Page<PageMineSetting>() != null);
+            Assert.False(ControllerMessageBar.IsShow());
+        });
+    }
+
+    [Fact]
+    public void ProcuratorListsAPartnersReferrals()
+    {
+        As(SeedUser, () =>
+        {
+            var _page = Procurator(_p => App.All<ItemProcuratorList>().Count() == 3);
+            Assert.False(_page.m_submit.target.activeSelf);
+            Assert.Equal(new[] { "小刚 0元", "小红 0元", "小明 1元" }, App.All<ItemProcuratorList>().Select(_r => _r.m_name.text + " " + _r.m_money.text));
+        });
+    }
 }
