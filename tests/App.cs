@@ -52,6 +52,14 @@ public sealed class App : IDisposable
         }
     }
 
+    /// <summary>Waits for Start and the request in flight: a command sent meanwhile is refused as too frequent.</summary>
+    public static void Idle()
+    {
+        var _helper = typeof(MonoBehaviourEx).GetField("m_postHelper", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Frames(2);
+        Until(() => !(bool)_helper.GetType().GetField("Busy").GetValue(_helper));
+    }
+
     public static void Frames(int __count) { for (int i = 0; i < __count; ++i) Engine.Frame(); }
 
     /// <summary>Every active component of this type in the scene.</summary>

@@ -47,14 +47,6 @@ public class MineTests : IDisposable
         return App.Page<PageMine>();
     }
 
-    // Waits for Start and the request in flight: a command sent meanwhile is refused as too frequent.
-    static void Idle()
-    {
-        var _helper = typeof(MonoBehaviourEx).GetField("m_postHelper", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        App.Frames(2);
-        App.Until(() => !(bool)_helper.GetType().GetField("Busy").GetValue(_helper));
-    }
-
     static T Open<T>(Button __button) where T : Component
     {
         __button.onClick.Invoke();
@@ -67,7 +59,7 @@ public class MineTests : IDisposable
 
     static string Toast(Button __button)
     {
-        Idle();
+        App.Idle();
         ControllerToast.Hide();
         __button.onClick.Invoke();
         App.Until(() => App.All<ControllerToast>().Any());
@@ -87,7 +79,7 @@ public class MineTests : IDisposable
     static string Confirm()
     {
         var _box = App.All<ControllerMessageBar>().Single();
-        Idle();
+        App.Idle();
         _box.m_submitOK.onClick.Invoke();
         return _box.m_message.text;
     }

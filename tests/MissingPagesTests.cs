@@ -104,6 +104,7 @@ public class MissingPagesTests
             _kefu.m_phone.text = "13912345678";
             _kefu.m_wechat.text = "wangwu";
             _kefu.m_dowhat.text = "题目太少了";
+            App.Idle();
             _kefu.m_submit.onClick.Invoke();
             App.Until(() => Toast("提交成功，感谢您的反馈") && App.Page<PageKefu>() == null);
         });
@@ -116,16 +117,20 @@ public class MissingPagesTests
         {
             Menu("askme");
             var _kefu = Opened<PageKefu>();
+            App.Idle();
             _kefu.m_submit.onClick.Invoke();
             Assert.True(Toast("请填写联系人"));
             _kefu.m_linkman.text = "王五";
             _kefu.m_phone.text = "1391234567";
+            App.Idle();
             _kefu.m_submit.onClick.Invoke();
             Assert.True(Toast("请填写有效手机号"));
             _kefu.m_phone.text = "13912345678";
+            App.Idle();
             _kefu.m_submit.onClick.Invoke();
             Assert.True(Toast("请填写微信号"));
             _kefu.m_wechat.text = "wangwu";
+            App.Idle();
             _kefu.m_submit.onClick.Invoke();
             Assert.True(Toast("请填写反馈内容"));
             App.Frames(10);
@@ -145,6 +150,7 @@ public class MissingPagesTests
             _add.m_title.text = _title;
             _add.m_right.text = "对";
             _add.m_wrong.text = "错";
+            App.Idle();
             _add.m_submit.onClick.Invoke();
             App.Until(() => Toast("提交成功，等待审核") && App.Page<PageExamSenderAdd>() == null);
             Back();
@@ -162,12 +168,15 @@ public class MissingPagesTests
             Menu("makeExam");
             Opened<PageExamSender>().m_sender.onClick.Invoke();
             var _add = Opened<PageExamSenderAdd>();
+            App.Idle();
             _add.m_submit.onClick.Invoke();
             Assert.True(Toast("请填写题目"));
             _add.m_title.text = "空答案题";
+            App.Idle();
             _add.m_submit.onClick.Invoke();
             Assert.True(Toast("请填写正确答案"));
             _add.m_right.text = "对";
+            App.Idle();
             _add.m_submit.onClick.Invoke();
             Assert.True(Toast("请填写错误答案"));
             App.Frames(10);
