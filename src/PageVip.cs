@@ -263,9 +263,9 @@ public class PageVip : MonoBehaviourEx
         m_detail.text =
             "1、金币无条件提现权限。" + "<size=20>\n\n</size>" +
             "2、出题的权利，给其他用户出题，其他用户回答错误，您可获得" + __ray2 + "金币奖励。" + "<size=20>\n\n</size>" +
-            "3、邀请币奖励比普通用户多" + Tools.FixNumber(__ray1, 3) * 100 + "%。" + "<size=20>\n\n</size>" +
+            "3、邀请币奖励比普通用户多" + Tools.FixNumber(__ray1 * 100, 1) + "%。" + "<size=20>\n\n</size>" +
             "4、参与平台分红的权利，平台每天每1000个用户流量，您可分红奖励" + __ray3 + "金币。" + "<size=20>\n\n</size>" +
-            "5、邀请的下级充值会员可获得相应提成，直接下级充值会员您可提成充值金额的" + Tools.FixNumber(__ray4, 3) * 100 + "%金币，二级下级充值提" + Tools.FixNumber(__ray5, 3) * 100 + "%金币，三级下级充值提" + Tools.FixNumber(__ray6, 3) * 100 + "%金币。" + "<size=20>\n\n</size>" +
+            "5、邀请的下级充值会员可获得相应提成，直接下级充值会员您可提成充值金额的" + Tools.FixNumber(__ray4 * 100, 1) + "%金币，二级下级充值提" + Tools.FixNumber(__ray5 * 100, 1) + "%金币，三级下级充值提" + Tools.FixNumber(__ray6 * 100, 1) + "%金币。" + "<size=20>\n\n</size>" +
             "6、尊贵的会员标识。";
     }
 
