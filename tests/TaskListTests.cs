@@ -38,25 +38,18 @@ public class TaskListTests
         Tab("Exam");
         Tab("TaskList");
         App.Until(() => App.Page<PageTaskList>() != null && Rows().Length == __rows);
-        Settle();
+        App.Idle();
         return App.Page<PageTaskList>();
     }
 
     static ItemTaskList[] Rows() { return App.All<ItemTaskList>().ToArray(); }
 
-    /// <summary>Waits until no page request is on its way (MonoBehaviourEx's shared post state): a tap meanwhile is refused.</summary>
-    static void Settle()
-    {
-        object _posting = typeof(MonoBehaviourEx).GetField("m_postHelper", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        App.Until(() => !(bool)_posting.GetType().GetField("Busy").GetValue(_posting));
-    }
-
     static void Back()
     {
-        Settle();
+        App.Idle();
         ControllerToast.Hide();
         Tab("Exam");
-        Settle();
+        App.Idle();
     }
 
     /// <summary>A finger drags the list up by its whole height, as the event system sends it.</summary>
@@ -71,22 +64,25 @@ public class TaskListTests
 
     static string Gold(PageTaskList __page) { return __page.m_gold.text; }
 
-    /// <summary>Runs as the seeded user 1 (is_kim "Y", task 1 done), then back as the visitor on the Exam tab.</summary>
-    static void AsSeededUser(Action __test)
+    /// <summary>Runs as another account (a new visitor of its own when null), then as the booted visitor again on the Exam tab.</summary>
+    static void As(string __guid, Action __test)
     {
-        string _visitor = Tools.ReadFile("guid");
+        string _visitor = Tools.ReadFile("guid"), _uuid = Tools.ReadFile("uuid");
         var _loading = new GameObject().AddComponent<PageLoading>();
-        Settle();
+        App.Idle();
         try
         {
-            Tools.SaveFile("guid", "1^5eed0b0d1^5eed0un1");
+            Tools.SaveFile("guid", __guid ?? "");
+            Tools.SaveFile("uuid", "");
             _loading.BeginGame();
+            App.Until(() => ControllerMain.GetGuid() != _visitor);
             JsonDataBuilder.CleanBuffer();
             __test();
         }
         finally
         {
             Tools.SaveFile("guid", _visitor);
+            Tools.SaveFile("uuid", _uuid);
             _loading.BeginGame();
             JsonDataBuilder.CleanBuffer();
             UnityEngine.Object.Destroy(_loading.gameObject);
@@ -119,7 +115,7 @@ public class TaskListTests
     [Fact]
     public void UserWithIsKimSeesTheWkdTaskFirst()
     {
-        AsSeededUser(() =>
+        As("1^5eed0b0d1^5eed0un1", () =>
         {
             Open(13);
             var _rows = Rows();
@@ -133,7 +129,7 @@ public class TaskListTests
     [Fact]
     public void WkdRowAppearsOnceHoweverManyPagesLoad()
     {
-        AsSeededUser(() =>
+        As("1^5eed0b0d1^5eed0un1", () =>
         {
             var _page = Open(13);
             DragToBottom(_page);
@@ -149,56 +145,54 @@ public class TaskListTests
     [Fact]
     public void InstallingATaskPaysItsRewardAndReloadsTheFirstPage()
     {
-        var _page = Open(12);
-        DragToBottom(_page);
-        App.Until(() => Rows().Length == 14);
-        var _row = Rows().First(_r => _r.m_install.name.text == "安装");
-        var _other = Rows().Last(_r => _r.m_install.name.text == "安装");
-        string _id = _row.ID, _title = _row.m_title.text;
-        string _before = Gold(_page);
-        float _gold = float.Parse(_before.Split('：')[1]), _cost = float.Parse(_row.m_cost.text.Trim('+', '金', '币'));
+        As(null, () =>
+        {
+            var _page = Open(12);
+            DragToBottom(_page);
+            App.Until(() => Rows().Length == 14);
+            var _rows = Rows();
+            Assert.Equal("我的金币：0", Gold(_page));
 
-        _row.m_submit.onClick.Invoke();
-        Assert.True(ItemTaskList.m_busy);
-        _other.m_submit.onClick.Invoke();
-        Assert.Contains("下载中，请稍后", App.Screen());
+            _rows[0].m_submit.onClick.Invoke();
+            Assert.True(ItemTaskList.m_busy);
+            _rows[1].m_submit.onClick.Invoke();
+            Assert.Contains("下载中，请稍后", App.Screen());
 
-        // The phone's download service reports through the page's proxy.
-        object _proxy = typeof(PageTaskList).GetField("m_updateHelper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_page);
-        Action<int> _progress = __p => _proxy.GetType().GetMethod("OnProgress").Invoke(_proxy, new object[] { __p });
-        _progress(50);
-        Assert.Equal(_row.m_install.background.rectTransform.rect.width / 2, _row.m_install.pross.sizeDelta.x, 1);
-        Settle();
-        _progress(100);
-        Assert.False(ItemTaskList.m_busy);
-        Assert.Equal("已安装", _row.m_install.name.text);
+            // The phone's download service reports through the page's proxy.
+            object _proxy = typeof(PageTaskList).GetField("m_updateHelper", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_page);
+            Action<int> _progress = __p => _proxy.GetType().GetMethod("OnProgress").Invoke(_proxy, new object[] { __p });
+            _progress(50);
+            Assert.Equal(_rows[0].m_install.background.rectTransform.rect.width / 2, _rows[0].m_install.pross.sizeDelta.x, 1);
+            App.Idle();
+            _progress(100);
+            Assert.False(ItemTaskList.m_busy);
+            Assert.Equal("已安装", _rows[0].m_install.name.text);
 
-        App.Until(() => Rows().Length == 12 && Gold(_page) != _before);
-        Assert.Equal(Tools.FixNumber(_gold + _cost, 3), float.Parse(Gold(_page).Split('：')[1]), 3);
-        Assert.Equal("已安装", Rows().First(_r => _r.ID == _id).m_install.name.text);
-        Assert.Equal(_title, Rows().First(_r => _r.ID == _id).m_title.text);
-        Back();
+            App.Until(() => Gold(_page) == "我的金币：2");
+            App.Until(() => Rows().Length == 12);
+            Assert.Equal(new[] { "下载玩客答题", "已安装" }, new[] { Rows()[0].m_title.text, Rows()[0].m_install.name.text });
+            Assert.Equal("安装", Rows()[1].m_install.name.text);
+        });
     }
 
     [Fact]
     public void HongbaoButtonPaysAPacketAndTaskButtonKeepsTheTab()
     {
-        var _page = Open(12);
-        _page.m_task.onClick.Invoke();
-        App.Frames(10);
-        Assert.Same(_page, App.Page<PageTaskList>());
-        string _before = Gold(_page);
-        float _gold = float.Parse(_before.Split('：')[1]);
+        As(null, () =>
+        {
+            var _page = Open(12);
+            _page.m_task.onClick.Invoke();
+            App.Frames(10);
+            Assert.Same(_page, App.Page<PageTaskList>());
+            Assert.Equal("我的金币：0", Gold(_page));
 
-        _page.m_hongbao.onClick.Invoke();
-        App.Until(() => App.All<ItemHongbaoList>().Count() == 10);
-        Settle();
-        App.All<ItemHongbaoList>().First().GetComponent<Button>().onClick.Invoke();
-        App.Until(() => App.Screen().Contains("恭喜获得"));
-        Assert.False(ControllerFrontBar.IsShow());
-        string _prize = App.Screen().Split('\n').First(_t => _t.StartsWith("恭喜获得"))[4..^2];
-        App.Until(() => Gold(_page) != _before);
-        Assert.Equal(_gold + float.Parse(_prize), float.Parse(Gold(_page).Split('：')[1]), 3);
-        Back();
+            _page.m_hongbao.onClick.Invoke();
+            App.Until(() => App.All<ItemHongbaoList>().Count() == 10);
+            App.All<ItemHongbaoList>().First().GetComponent<Button>().onClick.Invoke();
+            App.Until(() => App.Screen().Contains("恭喜获得"));
+            Assert.False(ControllerFrontBar.IsShow());
+            string _prize = App.Screen().Split('\n').First(_t => _t.StartsWith("恭喜获得"))[4..^2];
+            App.Until(() => Gold(_page) == "我的金币：" + _prize);
+        });
     }
 }
