@@ -298,7 +298,8 @@ public class ShellTests : IDisposable
         System.Threading.Thread.Sleep(300);
         App.Frames(200);
         Assert.Null(_text);
-        File.WriteAllText(_file, "here");
+        File.WriteAllText(_file + ".part", "here");
+        File.Move(_file + ".part", _file);
         App.Until(() => _text != null);
         Assert.Equal("here", _text);
         File.Delete(_file);
