@@ -38,8 +38,6 @@ namespace UnityEngine
             else if (_wasActive && !_isActive) Engine.Deactivate(gameObject);
         }
 
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-
         public void SetSiblingIndex(int __index)
         {
             if (m_parent == null) return;
@@ -49,7 +47,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Vector3 lossyScale { get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); } }
 
