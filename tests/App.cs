@@ -60,6 +60,20 @@ public sealed class App : IDisposable
         Until(() => !(bool)_helper.GetType().GetField("Busy").GetValue(_helper));
     }
 
+    /// <summary>Taps the bottom nav's tab with this ID ("Exam", "TaskList", "Vip", "Children", "Mine").</summary>
+    public static void Tab(string __id) { All<ItemBottomNavMenuList>().First(_i => _i.ID == __id).GetComponent<Button>().onClick.Invoke(); }
+
+    /// <summary>Taps the top nav's back button.</summary>
+    public static void Back() { All<ControllerTopNav>().Single().m_button.backA.submit.onClick.Invoke(); }
+
+    /// <summary>What a login does: every cache dropped, then the guid ("id^body^unid") set.</summary>
+    public static void SignIn(string __guid)
+    {
+        var _part = __guid.Split('^');
+        JsonDataBuilder.CleanBuffer();
+        ControllerMain.SetGuidInGameBegin(_part[0], _part[1], _part[2]);
+    }
+
     public static void Frames(int __count) { for (int i = 0; i < __count; ++i) Engine.Frame(); }
 
     /// <summary>Every active component of this type in the scene.</summary>

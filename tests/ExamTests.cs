@@ -12,7 +12,6 @@ public class ExamTests
 
     private static PageExam Exam() { return App.Page<PageExam>(); }
     private static void Tap(Component __c) { __c.GetComponent<Button>().onClick.Invoke(); }
-    private static void Nav(string __tab) { Tap(App.All<ItemBottomNavMenuList>().First(_i => _i.ID == __tab)); }
     private static float Gold() { return float.Parse(Exam().m_gold.text.Replace("我的金币：", "")); }
 
     /// <summary>The Exam tab laid out and idle; the first-run invite box, if still up, closed by its background.</summary>
@@ -41,9 +40,9 @@ public class ExamTests
     /// <summary>Builds the tab again (as on a restart): away to the task tab and back.</summary>
     private static void Restart()
     {
-        Nav("TaskList");
+        App.Tab("TaskList");
         App.Until(() => App.Page<PageTaskList>() != null && Exam() == null);
-        Nav("Exam");
+        App.Tab("Exam");
         App.Until(() => Exam() != null && App.All<ItemExamList>().Any() && !ControllerLoadBar.IsShow());
     }
 
@@ -169,7 +168,7 @@ public class ExamTests
         Assert.Equal("music_on", _mute.GetComponent<RawImage>().texture.name);
         Tap(Exam().m_task);
         App.Until(() => App.Page<PageTaskList>() != null && Exam() == null);
-        Nav("Exam");
+        App.Tab("Exam");
         Ready();
     }
 
@@ -185,7 +184,7 @@ public class ExamTests
         Tap(_box.m_goto);
         App.Until(() => App.Page<PageChildren>() != null && Exam() == null);
         Assert.False(ControllerFrontBar.IsShow());
-        Nav("Exam");
+        App.Tab("Exam");
         Ready();
         Assert.Empty(App.All<FrontAskjoinBox>());
     }

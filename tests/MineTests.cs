@@ -29,9 +29,7 @@ public class MineTests : IDisposable
     // What the app does on a login (TestLocalGuid, TestWeixinGuid): every cache dropped, the guid set and saved.
     static void As(string __guid)
     {
-        JsonDataBuilder.CleanBuffer();
-        var _part = __guid.Split('^');
-        ControllerMain.SetGuidInGameBegin(_part[0], _part[1], _part[2]);
+        App.SignIn(__guid);
         Tools.SaveFile("guid", __guid);
     }
 

@@ -12,37 +12,29 @@ public class MissingPagesTests
     private const string SeedUser = "1^5eed0b0d1^5eed0un1";
     private const string VipUser = "8^5eed0b0d8^5eed0un8";
 
-    private static void Tab(string __id) { App.All<ItemBottomNavMenuList>().First(_i => _i.ID == __id).GetComponent<Button>().onClick.Invoke(); }
     private static void Menu(string __id) { App.All<ItemMenuList>().First(_i => _i.ID == __id).m_button.onClick.Invoke(); }
-    private static void Back() { App.All<ControllerTopNav>().Single().m_button.backA.submit.onClick.Invoke(); }
     /// <summary>Waits for the pushed page and its Start (where it hooks its buttons).</summary>
     private static T Opened<T>() where T : UnityEngine.Component { App.Until(() => App.Page<T>() != null); App.Frames(1); return App.Page<T>(); }
     private static bool Toast(string __text) { return App.All<ControllerToast>().Any(_t => _t.m_message.text == __text); }
 
-    private static void SignIn(string __guid)
-    {
-        var _part = __guid.Split('^');
-        JsonDataBuilder.CleanBuffer();
-        ControllerMain.SetGuidInGameBegin(_part[0], _part[1], _part[2]);
-    }
 
     /// <summary>Opens the Mine tab as the given account (null: the booted visitor), runs the body, and goes back to the Exam tab as the visitor.</summary>
     private static void OnMine(string __guid, Action<PageMine> __body)
     {
         string _visitor = ControllerMain.GetGuid();
-        if (__guid != null) { SignIn(__guid); }
+        if (__guid != null) { App.SignIn(__guid); }
         try
         {
-            Tab("Mine");
+            App.Tab("Mine");
             App.Until(() => App.Page<PageMine>() != null && App.Page<PageMine>().m_name.text != "");
             __body(App.Page<PageMine>());
         }
         finally
         {
             ControllerMain.PopAllCanvas();
-            if (__guid != null) { SignIn(_visitor); }
+            if (__guid != null) { App.SignIn(_visitor); }
             ControllerToast.Hide();
-            Tab("Exam");
+            App.Tab("Exam");
             App.Until(() => App.Page<PageExam>() != null && App.Page<PageMine>() == null);
         }
     }
@@ -153,7 +145,7 @@ public class MissingPagesTests
             App.Idle();
             _add.m_submit.onClick.Invoke();
             App.Until(() => Toast("提交成功，等待审核") && App.Page<PageExamSenderAdd>() == null);
-            Back();
+            App.Back();
             App.Until(() => App.Page<PageExamSender>() == null);
             Menu("makeExam");
             App.Until(() => App.All<ItemExamSenderList>().Any(_r => _r.m_title.text == _title + "[审核中]"));

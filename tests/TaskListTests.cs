@@ -28,7 +28,7 @@ public class TaskListTests
 
     static void Tab(string __id)
     {
-        App.All<ItemBottomNavMenuList>().First(_i => _i.ID == __id).GetComponent<Button>().onClick.Invoke();
+        App.Tab(__id);
         App.Frames(10);
     }
 

@@ -14,15 +14,7 @@ public class UnopenedTests
 
     private const string SeedUser = "1^5eed0b0d1^5eed0un1";
 
-    private static void Tab(string __id) { App.All<ItemBottomNavMenuList>().First(_i => _i.ID == __id).GetComponent<Button>().onClick.Invoke(); }
-    private static void Back() { App.All<ControllerTopNav>().Single().m_button.backA.submit.onClick.Invoke(); }
 
-    private static void SignIn(string __guid)
-    {
-        var _part = __guid.Split('^');
-        JsonDataBuilder.CleanBuffer();
-        ControllerMain.SetGuidInGameBegin(_part[0], _part[1], _part[2]);
-    }
 
     /// <summary>Runs the body as the account (null: the visitor), then back to the Exam tab.</summary>
     private static void As(string __guid, Action __body)
@@ -31,15 +23,15 @@ public class UnopenedTests
         App.Until(() => App.Page<PageExam>().m_exam.letCount.text != "");
         ControllerFrontBar.Hide();
         string _visitor = ControllerMain.GetGuid();
-        if (__guid != null) { SignIn(__guid); }
+        if (__guid != null) { App.SignIn(__guid); }
         try { __body(); }
         finally
         {
             ControllerMain.PopAllCanvas();
             ControllerMessageBar.Hide();
             ControllerFrontBar.Hide();
-            if (__guid != null) { SignIn(_visitor); }
-            Tab("Exam");
+            if (__guid != null) { App.SignIn(_visitor); }
+            App.Tab("Exam");
             App.Until(() => App.Page<PageExam>() != null && App.Page<PageMine>() == null && App.Page<PageProcurator>() == null);
         }
     }
@@ -49,7 +41,7 @@ public class UnopenedTests
     {
         As(SeedUser, () =>
         {
-            Tab("Mine");
+            App.Tab("Mine");
             App.Until(() => App.Page<PageMine>() != null && App.Page<PageMine>().m_name.text != "");
             App.Page<PageMine>().m_mail.submit.onClick.Invoke();
             App.Until(() => App.All<ItemMailList>().Count() == 4);
@@ -60,7 +52,7 @@ public class UnopenedTests
             Assert.Equal(new[] { true, true, false, false }, _rows.Select(_r => _r.m_new.activeSelf));
             // PageMail drops the cached user row; PageMine's MailOnRead fetches it again
             App.Until(() => JsonDataBuilder.TryGetBuffer(JsonDataBuilder.LazyType.GetMineAdmin)?.Get<DecodeJson>("list").Get<DecodeJson>(0).Get<string>("read_sysletter_id") == "4");
-            Back();
+            App.Back();
             App.Until(() => App.Page<PageMail>() == null);
             App.Page<PageMine>().m_mail.submit.onClick.Invoke();
             App.Until(() => App.All<ItemMailList>().Count() == 4);
@@ -95,7 +87,7 @@ public class UnopenedTests
             _box.m_submitOK.onClick.Invoke();
             App.Until(() => GameServer.Outbox.Any(_m => _m.Contains("199 yuan for user " + _guid.Split('^')[0] + " (temp_chongzhi)")));
             App.Frames(200);
-            Back();
+            App.Back();
             JsonDataBuilder.CleanBuffer(JsonDataBuilder.LazyType.GetMineAdmin);
             Assert.False(Procurator(_p => _p.m_submit.text.text != "").m_children.target.activeSelf);
         });

@@ -23,7 +23,7 @@ public class VipTests
 
     private static PageVip OpenVip()
     {
-        TapTab("Vip");
+        App.Tab("Vip");
         return VipFilled();
     }
 
@@ -35,15 +35,9 @@ public class VipTests
 
     private static void BackToExam()
     {
-        TapTab("Exam");
+        App.Tab("Exam");
         ExamSettled();
     }
-
-    /// <summary>The bottom nav's tab button (会员 is "Vip", 答题 is "Exam").</summary>
-    private static void TapTab(string __id) { App.All<ItemBottomNavMenuList>().Single(_i => _i.ID == __id).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
-
-    /// <summary>The top nav's back button.</summary>
-    private static void TapBack() { App.All<ControllerTopNav>().Single().m_button.backA.submit.onClick.Invoke(); }
 
     private static int PayOrders() { return GameServer.Outbox.Count(_m => _m.StartsWith("WeChat Pay")); }
 
@@ -51,8 +45,7 @@ public class VipTests
     private static void SignIn(string[] __guid)
     {
         App.Until(() => JsonDataBuilder.TryGetBuffer(JsonDataBuilder.LazyType.GetMineAdmin) != null);
-        ControllerMain.SetGuidInGameBegin(__guid[0], __guid[1], __guid[2]);
-        JsonDataBuilder.CleanBuffer();
+        App.SignIn(string.Join("^", __guid));
     }
 
     /// <summary>Runs as the seeded WeChat-bound user 9, then back as the visitor on the Exam tab.</summary>
@@ -96,7 +89,7 @@ public class VipTests
         App.Frames(60);
         Assert.Equal(_orders, PayOrders());
 
-        TapBack();
+        App.Back();
         App.Until(() => App.Page<PageMineSetting>() == null);
         BackToExam();
     }
@@ -152,7 +145,7 @@ public class VipTests
     {
         ControllerMain.PushCanvas("VipNote");
         App.Until(() => App.Page<PageVipNote>() != null && App.Screen().Contains("会员服务协议"));
-        TapBack();
+        App.Back();
         App.Until(() => App.Page<PageVipNote>() == null);
         ExamSettled();
     }
