@@ -55,9 +55,8 @@ public sealed class App : IDisposable
     /// <summary>Waits for Start and the request in flight: a command sent meanwhile is refused as too frequent.</summary>
     public static void Idle()
     {
-        var _helper = typeof(MonoBehaviourEx).GetField("m_postHelper", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         Frames(2);
-        Until(() => !(bool)_helper.GetType().GetField("Busy").GetValue(_helper));
+        Until(() => !MainScene.Busy());
     }
 
     /// <summary>Taps the bottom nav's tab with this ID ("Exam", "TaskList", "Vip", "Children", "Mine").</summary>

@@ -28,4 +28,17 @@ public class StartTests
         Assert.Equal(_visitor, ControllerMain.GetGuid());
         UnityEngine.Object.Destroy(_loading.gameObject);
     }
+
+    [Fact]
+    public void ATypedLineTapsTheButtonNearestItsText()
+    {
+        App.Idle();
+        Assert.False(Program.Act("没有这个按钮", m_app.Main.transform));
+        Assert.True(Program.Act("邀请", m_app.Main.transform));
+        App.Until(() => App.Page<PageChildren>() != null);
+        App.Idle();
+        App.Tab("Exam");
+        App.Until(() => App.Page<PageExam>() != null && App.Page<PageChildren>() == null);
+        App.Idle();
+    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -10,20 +9,6 @@ using Xunit;
 [Collection("App")]
 public class TaskListTests
 {
-    // What the prefab holds and a placeholder cannot know: the scroll view shows the task list (its
-    // content, one row to a line) through its own rect, and its helper watches the scrolling.
-    static TaskListTests()
-    {
-        var _page = Resources.Load<GameObject>("TaskList").GetComponent<PageTaskList>();
-        var _scroll = _page.m_scrollRectHelper.GetComponent<ScrollRect>();
-        _scroll.content = (RectTransform)_page.m_taskList.transform;
-        _scroll.viewport = (RectTransform)_scroll.transform;
-        _page.m_scrollRectHelper.m_auto = true;
-        var _grid = _page.m_taskList.AddComponent<GridLayoutGroup>();
-        _grid.constraintCount = 1;
-        _grid.cellSize = new Vector2(1080, 240);
-    }
-
     public TaskListTests(App __app) { }
 
     static void Tab(string __id)
@@ -52,15 +37,8 @@ public class TaskListTests
         App.Idle();
     }
 
-    /// <summary>A finger drags the list up by its whole height, as the event system sends it.</summary>
-    static void DragToBottom(PageTaskList __page)
-    {
-        var _target = __page.m_scrollRectHelper.gameObject;
-        var _data = new PointerEventData(null) { delta = new Vector2(0, __page.m_taskList.GetComponent<RectTransform>().rect.height) };
-        foreach (var _h in _target.GetComponents<IBeginDragHandler>()) _h.OnBeginDrag(_data);
-        foreach (var _h in _target.GetComponents<IDragHandler>()) _h.OnDrag(_data);
-        foreach (var _h in _target.GetComponents<IEndDragHandler>()) _h.OnEndDrag(_data);
-    }
+    /// <summary>A finger drags the list up by its whole height: the player's `scroll` line.</summary>
+    static void DragToBottom() { Assert.True(Program.Act("scroll", App.Current.Main.transform)); }
 
     static string Gold(PageTaskList __page) { return __page.m_gold.text; }
 
@@ -93,7 +71,7 @@ public class TaskListTests
     [Fact]
     public void ListShowsTheTasksByOrderAndLoadsTheNextPageAtTheBottom()
     {
-        var _page = Open(12);
+        Open(12);
         var _rows = Rows();
         Assert.Equal("下载玩客答题", _rows[0].m_title.text);
         Assert.Equal("下载玩客答题并答对1题", _rows[0].m_detail.text);
@@ -102,11 +80,11 @@ public class TaskListTests
         Assert.Equal(new[] { "下载蚂蚁灯谜", "下载小猪快跑" }, _rows.Skip(1).Take(2).Select(_r => _r.m_title.text));
         Assert.DoesNotContain(_rows, _r => _r.m_title.text.Contains("大咖答题"));
 
-        DragToBottom(_page);
+        DragToBottom();
         App.Until(() => Rows().Length == 14);
         Assert.Equal("黄瓜知识每日签到", Rows()[13].m_title.text);
         App.Frames(2);
-        DragToBottom(_page);
+        DragToBottom();
         App.Frames(30);
         Assert.Equal(14, Rows().Length);
         Back();
@@ -131,11 +109,11 @@ public class TaskListTests
     {
         As("1^5eed0b0d1^5eed0un1", () =>
         {
-            var _page = Open(13);
-            DragToBottom(_page);
+            Open(13);
+            DragToBottom();
             App.Until(() => Rows().Any(_r => _r.m_title.text == "黄瓜知识每日签到"));
             App.Frames(2);
-            DragToBottom(_page);
+            DragToBottom();
             App.Frames(30);
             Assert.Equal(15, Rows().Length);
             Assert.Equal(2, Rows().Count(_r => _r.m_title.text == "下载玩客答题"));
@@ -148,7 +126,7 @@ public class TaskListTests
         As(null, () =>
         {
             var _page = Open(12);
-            DragToBottom(_page);
+            DragToBottom();
             App.Until(() => Rows().Length == 14);
             var _rows = Rows();
             Assert.Equal("我的金币：0", Gold(_page));

@@ -74,6 +74,9 @@ namespace UnityEngine
     {
         private static readonly Dictionary<(string, Type), Object> m_loaded = new Dictionary<(string, Type), Object>();
 
+        /// <summary>What a prefab holds and its placeholder cannot know, set by the host per path when the placeholder is made.</summary>
+        public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
+
         public static T Load<T>(string __path) where T : Object
         {
             if (!m_loaded.TryGetValue((__path, typeof(T)), out var _asset))
@@ -109,6 +112,7 @@ namespace UnityEngine
                 _root.Attach(_component);
                 Fill(_component, _root, 0);
             }
+            if (Prefabs.TryGetValue(__path, out var _prefab)) _prefab(_root);
             return _root;
         }
 
@@ -120,8 +124,9 @@ namespace UnityEngine
             _rt.sizeDelta = Vector2.zero;
         }
 
-        /// <summary>Fills a component's empty Object fields (also inside [Serializable] structs and classes) with child objects.</summary>
-        private static void Fill(object __target, GameObject __owner, int __depth)
+        /// <summary>Fills a component's empty Object fields (also inside [Serializable] structs and classes) with child objects,
+        /// named after their fields (`m_code.submit` inside a struct).</summary>
+        private static void Fill(object __target, GameObject __owner, int __depth, string __prefix = "")
         {
             foreach (var _field in Cloner.Fields(__target.GetType()))
             {
@@ -129,7 +134,7 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(_type))
                 {
                     if (_field.GetValue(__target) is Object _have && _have != null) continue;
-                    _field.SetValue(__target, Make(_type, _field.Name, __owner, __depth));
+                    _field.SetValue(__target, Make(_type, __prefix + _field.Name, __owner, __depth));
                 }
                 else if (_type.IsArray && typeof(Object).IsAssignableFrom(_type.GetElementType()))
                 {
@@ -139,7 +144,7 @@ namespace UnityEngine
                     && _type.Namespace != "UnityEngine" && !_type.IsGenericType && __depth < 4)
                 {
                     object _value = _field.GetValue(__target) ?? Activator.CreateInstance(_type, true);
-                    Fill(_value, __owner, __depth + 1);
+                    Fill(_value, __owner, __depth + 1, __prefix + _field.Name + ".");
                     _field.SetValue(__target, _value);
                 }
             }
