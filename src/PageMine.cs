@@ -9,7 +9,9 @@ using LitJson;
 public class PageMine : MonoBehaviourEx,
 	PageMail.IPageMail,
 	PageMineSetting.IPageMineSetting,
-	PageCheckPhone.IPageCheckPhone {
+	PageCheckPhone.IPageCheckPhone,
+	PageCash.IPageCash,
+	PageCashJoin.IPageCashJoin {
 
 	class UpdateHelper : AndroidJavaProxy {
 		private ItemTaskList m_target;
@@ -152,6 +154,12 @@ public class PageMine : MonoBehaviourEx,
 		ReloadMine();
 	}
 	public void CheckPhoneLink(){
+		ReloadMine();
+	}
+	public void CashOnCash(){
+		ReloadMine();
+	}
+	public void CashJoinOnCash(){
 		ReloadMine();
 	}
 

@@ -93,6 +93,19 @@ public class MineTests : IDisposable
         return _cash;
     }
 
+    // Back from the records and the withdrawal page to the Mine tab, as its figures stand now.
+    static PageMine BackToMine()
+    {
+        for (int i = 0; i < 2; ++i)
+        {
+            App.Until(() => !ControllerMain.IsFateIning());
+            App.Back();
+            App.Frames(1);
+        }
+        App.Until(() => App.Page<PageCash>() == null && App.Page<PageCashJoin>() == null && App.Page<PageMine>() != null);
+        return App.Page<PageMine>();
+    }
+
     static void TopMenu() { App.All<MenuTop>().Last().GetComponent<Button>().onClick.Invoke(); }
 
     static PageMineSetting Setting(string __guid)
@@ -154,11 +167,12 @@ public class MineTests : IDisposable
         Tier("5元").onClick.Invoke();
         Assert.Equal("是否确定提现5元？", Confirm());
         Toasted("提现完成，等待审核");
+        App.Until(() => _cash.m_money.value < 3.1f);
         Assert.Equal("48小时内最多提现1次", Toast(Tier("1元")));
-        Assert.True(_cash.m_money.value < 3.1f);
         TopMenu();
         App.Until(() => App.All<ItemCashLookList>().Any());
         Assert.Equal(new[] { "金币提现<size=40>[待放款]</size>" }, Texts<ItemCashLookList>(_i => _i.m_title));
+        Assert.StartsWith("我的金币：3", BackToMine().m_gold.text.text);
     }
 
     [Fact]
@@ -206,11 +220,12 @@ public class MineTests : IDisposable
         Tier("5元").onClick.Invoke();
         Assert.Equal("是否确定提现5元？", Confirm());
         Toasted("提现完成，等待审核");
+        App.Until(() => _join.m_money.value == 1);
         Assert.Equal("48小时内最多提现1次", Toast(Tier("1元")));
-        Assert.Equal(1, _join.m_money.value);
         TopMenu();
         App.Until(() => App.All<ItemCashLookList>().Any());
         Assert.Equal(new[] { "邀请币提现<size=40>[待放款]</size>" }, Texts<ItemCashLookList>(_i => _i.m_title));
+        Assert.Equal("我的邀请币：1", BackToMine().m_money.text.text);
     }
 
     [Fact]
