@@ -48,11 +48,12 @@ public static class MainScene
         {
             var _page = __root.GetComponent<T>();
             var _helper = __helper?.Invoke(_page) ?? __root.GetComponent<ScrollRectHelper>();
+            var _list = __list(_page);
             var _scroll = _helper.GetComponent<ScrollRect>();
-            _scroll.content = (RectTransform)__list(_page).transform;
+            _scroll.content = (RectTransform)_list.transform;
             _scroll.viewport = (RectTransform)_scroll.transform;
             _helper.m_auto = true;
-            var _grid = __list(_page).AddComponent<GridLayoutGroup>();
+            var _grid = _list.AddComponent<GridLayoutGroup>();
             _grid.constraintCount = 1;
             _grid.cellSize = new Vector2(1080, 240);
         };

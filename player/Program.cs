@@ -36,7 +36,11 @@ public static class Program
                 bool _done = !MainScene.Busy() && Act(_line, _main.transform);
                 if (_done) _next = _frame + 10;
                 else if (++_waited == 300) Console.WriteLine("[input] nothing on screen matches: " + _line);
-                if (_done || _waited == 300) (_, _waited) = (_lines.TryDequeue(out _), 0);
+                if (_done || _waited == 300)
+                {
+                    _lines.TryDequeue(out _);
+                    _waited = 0;
+                }
             }
             Engine.Frame();
             if (_frame % 30 == 0)
@@ -98,9 +102,10 @@ public static class Program
     }
 
     /// <summary>The components of this type on the active objects under __root, in the hierarchy's order (the last is drawn on top).</summary>
-    private static IEnumerable<T> Active<T>(Transform __root)
+    public static IEnumerable<T> Active<T>(Transform __root)
     {
-        if (!__root.gameObject.activeInHierarchy) return Enumerable.Empty<T>();
-        return __root.gameObject.GetComponents<T>().Concat(__root.Cast<Transform>().SelectMany(Active<T>));
+        if (!__root.gameObject.activeInHierarchy) yield break;
+        foreach (var _c in __root.gameObject.GetComponents<T>()) yield return _c;
+        foreach (Transform _child in __root) foreach (var _c in Active<T>(_child)) yield return _c;
     }
 }

@@ -76,13 +76,7 @@ public sealed class App : IDisposable
     public static void Frames(int __count) { for (int i = 0; i < __count; ++i) Engine.Frame(); }
 
     /// <summary>Every active component of this type in the scene.</summary>
-    public static IEnumerable<T> All<T>(Transform __root = null)
-    {
-        __root ??= Current.Main.transform;
-        if (!__root.gameObject.activeInHierarchy) yield break;
-        foreach (var _c in __root.gameObject.GetComponents<T>()) yield return _c;
-        foreach (Transform _child in __root) foreach (var _c in All<T>(_child)) yield return _c;
-    }
+    public static IEnumerable<T> All<T>(Transform __root = null) { return Program.Active<T>(__root ?? Current.Main.transform); }
 
     /// <summary>The page of this type on top of the page stack, or null.</summary>
     public static T Page<T>() where T : Component { return All<T>().LastOrDefault(); }
