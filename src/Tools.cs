@@ -209,7 +209,7 @@ public class Tools
     {
         if(__a.Length != __b.Length)
         {
-            return false;
+            return true;
         }
         float _diff = 0;
         for (int i = 0; i < __a.Length; i++)
@@ -310,7 +310,7 @@ public class Tools
         }
         else
         {
-            _clipRect[1] = _clipRect[1] - _clipRect[3];
+            _clipRect = new float[] { _clipRect[0], _clipRect[1] - _clipRect[3], _clipRect[2], _clipRect[3] };
             if (_toW <= 0)
             {
                 _toW = (int)(_toH * _clipRect[2] * __source.width / (_clipRect[3] * __source.height));
@@ -425,7 +425,7 @@ public class Tools
             using (AndroidJavaClass _contextCls = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
             {
                 AndroidJavaObject _unityActivity = _contextCls.GetStatic<AndroidJavaObject>("currentActivity");
-                _unityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() => { AndroidJavaObject _aar = _unityActivity.Get<AndroidJavaObject>("mMyWebView"); _unityActivity.Call<float>("ShowWebView", _rect); _aar.Call("EvaluateJavascript", __name, "SetHtml(\"" + __html.Replace("\"","\\\"") + "\");", __listener); }));
+                _unityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() => { AndroidJavaObject _aar = _unityActivity.Get<AndroidJavaObject>("mMyWebView"); _unityActivity.Call<float>("ShowWebView", _rect); _aar.Call("EvaluateJavascript", __name, "SetHtml(\"" + __html.Replace("\\", "\\\\").Replace("\"","\\\"").Replace("\n", "\\n").Replace("\r", "\\r") + "\");", __listener); }));
             }
         }
     }
@@ -503,7 +503,12 @@ public class Tools
     {
         for (int i = 0; i < __textures.Length; i++)
         {
-            __form.AddBinaryData("uploadFile" + __exName + i, Tools.ScaleTexture(__textures[i],__size).EncodeToJPG(),"tmp_name");
+            Texture2D _scaled = Tools.ScaleTexture(__textures[i],__size);
+            __form.AddBinaryData("uploadFile" + __exName + i, _scaled.EncodeToJPG(),"tmp_name");
+            if (_scaled != __textures[i])
+            {
+                GameObject.Destroy(_scaled);
+            }
         }
     }
     public static bool TestStringIn(object __base, params string[] __values)
@@ -531,12 +536,12 @@ public class Tools
         string _base = __base.ToString();
         for (int i = 0; i < __values.Length; i++)
         {
-            if (_base.ToString() != __values[i])
+            if (_base.ToString() == __values[i])
             {
-                return true;
+                return false;
             }
         }
-        return false;
+        return true;
     }
     public static T TestKeyValueIn<T>(object __base, params string[] __values)
     {
@@ -563,12 +568,12 @@ public class Tools
         KeyValuePair<string, T> _base = (KeyValuePair<string, T>)__base;
         for (int i = 0; i < __values.Length; i++)
         {
-            if (_base.Key != __values[i])
+            if (_base.Key == __values[i])
             {
-                return _base.Value;
+                return default(T);
             }
         }
-        return default(T);
+        return _base.Value;
     }
     public static object TestDictionaryIn(object __base, params string[] __values)
     {
@@ -596,14 +601,11 @@ public class Tools
             return null;
         }
         IDictionary _base = __base as IDictionary;
-        for (int i = 0; i < __values.Length; i++)
+        foreach (object _key in _base.Keys)
         {
-            foreach (object _key in _base.Keys)
+            if (TestStringOut(_key, __values))
             {
-                if ((string)_key != __values[i])
-                {
-                    return _base[__values[i]];
-                }
+                return _base[_key];
             }
         }
         return null;
@@ -647,7 +649,7 @@ public class Tools
                 _sb = "九";
                 break;
             default:
-                _sb = (_num == 0) ? "" : "零";
+                _sb = (_num == 0 || __num[1] == '0') ? "" : "零";
                 break;
         }
         if (__num.Length > 1)
@@ -665,6 +667,7 @@ public class Tools
                         _sb += "百";
                         break;
                     case 4:
+                    case 8:
                         _sb += "千";
                         break;
                     case 5:
@@ -673,6 +676,10 @@ public class Tools
                     default:
                         break;
                 }
+            }
+            else if (__num.Length == 5)
+            {
+                _sb = "万" + _sb;
             }
             _sb += NumberToChineseCount(__num.Substring( 1, __num.Length - 1));
         }
@@ -695,7 +702,7 @@ public class Tools
     {
         Func<float, float, float, float, float> _blend = (__a1,__a2,__c1,__c2) => 
         {
-            return (float)((__c1 * __a1 * (1d - __a2) + __c2 * __a2) / (__a1 + __a2 - __a1 * __a2));
+            return (__a1 + __a2 == 0) ? __c2 : (float)((__c1 * __a1 * (1d - __a2) + __c2 * __a2) / (__a1 + __a2 - __a1 * __a2));
         };
         float _a1 = __color1.a;
         float _a2 = __color2.a;
@@ -798,7 +805,14 @@ public class Tools
                 __android();
             }
         }
-        else if (Application.platform != RuntimePlatform.IPhonePlayer)
+        else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            if (__ios != null)
+            {
+                __ios();
+            }
+        }
+        else
         {
             if (__other != null)
             {

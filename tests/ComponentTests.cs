@@ -295,6 +295,13 @@ public class ComponentTests : IDisposable
         _helper.Destroy(0);
         _helper.m_add.onClick.Invoke();
         Assert.Equal((2, false), (_helper.GetCount(), _helper.m_add.gameObject.activeSelf));
+        // An iPhone's tap opens its gallery too.
+        _helper.Destroy(0);
+        (Application.platform, NativeGallery.PickFolder) = (RuntimePlatform.IPhonePlayer, Path.Combine(App.Current.DataPath, "gallery"));
+        _helper.m_add.onClick.Invoke();
+        (Application.platform, NativeGallery.PickFolder) = (RuntimePlatform.LinuxPlayer, null);
+        App.Frames(3);
+        Assert.Equal((2, false), (_helper.GetCount(), _helper.m_add.gameObject.activeSelf));
 
         DecodeJson[] _answers = null;
         Add<UploadPage>(m_root).Send(_helper.GetImages(), _json => _answers = _json[0] == null ? null : _json);
