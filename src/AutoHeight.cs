@@ -55,10 +55,12 @@ public class AutoHeight : MonoBehaviour// 높이를 이 오브젝트로부터 �
 
 			if(m_float == true)
 			{
-				// Once taller than m_floatHeight, shifts up by the excess. Base y 0, height 500,
-				// float height 400 gives y 100.
+				// Once taller than m_floatHeight, shifts up by the excess, else sits at base y. Base y
+				// 0, height 500, float height 400 gives y 100.
 				if(m_floatHeight < tag.rect.height)
 					tag.anchoredPosition = new Vector2(tag.anchoredPosition.x, m_baseY + tag.rect.height - m_floatHeight);
+				else
+					tag.anchoredPosition = new Vector2(tag.anchoredPosition.x, m_baseY);
 			}
 
 			m_saveBuff = height;

@@ -53,11 +53,11 @@ public class ButtonLong : Button, IPointerDownHandler, IPointerUpHandler, IBegin
 	public override void OnPointerUp( PointerEventData __data )
 	{
 		base.OnPointerUp( __data );
-		// Released before any timer fired: the timers are stopped so a long press cannot start for
-		// a touch that has already ended.
+		// The timers are stopped on release so a long press cannot start for a touch that has
+		// already ended; released before any timer fired, nothing more runs.
+		StopAllLongIEM();
 		if( m_enable == false )
 		{
-			StopAllLongIEM();
 			return;
 		}
 		if( m_longTouch.actionEnd != null )

@@ -979,9 +979,9 @@ public class ControllerMain : MonoBehaviourEx
 			LoadYoulianghuiSplashAd(__codes[_rand], (__isDone) => {
 				if (__isDone)
 				{
-					// Assigns 1, replacing whatever the counter holds. The close callback below
-					// adds 1 more.
-					m_initFinish = InitType.FinishVideo;
+					// Raises a fresh counter to 1 and never lowers one the config or Init has
+					// already raised. The close callback below adds 1 more.
+					m_initFinish = (InitType)System.Math.Max((int)m_initFinish, (int)InitType.FinishVideo);
 				}
 				else
 				{

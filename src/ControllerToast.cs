@@ -64,5 +64,6 @@ public class ControllerToast : MonoBehaviour
         yield return new WaitForSeconds(__time);
 
         m_instance.gameObject.SetActive(false);
+        m_instance.m_action?.Invoke();
     }
 }

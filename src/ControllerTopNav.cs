@@ -82,6 +82,7 @@ public class ControllerTopNav : MonoBehaviour
     }
 
     private static ControllerTopNav m_instance;
+    private bool m_hiding;
 
     // Start is called before the first frame update
     void Start()
@@ -145,12 +146,14 @@ public class ControllerTopNav : MonoBehaviour
     }
 
     public static void Show(){
+        m_instance.m_hiding = false;
         m_instance.gameObject.SetActive(true);
     }
 
     public static void Hide(){
         // Hiding waits until the end of the frame, so code later in this frame still sees the bar
-        // active.
+        // active, and a Show later in this frame calls it off.
+        m_instance.m_hiding = true;
         m_instance.StartCoroutine(m_instance.HideNext());
     }
 
@@ -439,6 +442,9 @@ public class ControllerTopNav : MonoBehaviour
 
     IEnumerator HideNext() {
         yield return new WaitForEndOfFrame();
+        if(!m_hiding){
+            yield break;
+        }
 
         // Clearing the title here means the next Show starts blank unless SetTitle is called.
         m_title.value.text = "";

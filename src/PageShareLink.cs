@@ -63,6 +63,7 @@ public class PageShareLink : MonoBehaviourEx {
 
                     // First argument is 1 for the circle action, 0 for the friend action below.
                     WeixinShareImage(1,"",__tpl.EncodeToJPG(),Resources.Load<Texture2D>("Image/" + ConfigMain.GetWebNo()));
+                    Destroy(__tpl);
                 });
 
                 __fshareBox.SetWeixinFriAction(delegate(){
@@ -71,6 +72,7 @@ public class PageShareLink : MonoBehaviourEx {
                     SetOtherBox(true);
 
                     WeixinShareImage(0,"",__tpl.EncodeToJPG(),Resources.Load<Texture2D>("Image/" + ConfigMain.GetWebNo()));
+                    Destroy(__tpl);
                 });
             },null,true,0.3f);  
             

@@ -66,7 +66,6 @@ public class PictureLook : MonoBehaviour
 		});
 
 		StartCoroutine( AddImageNext() );
-		m_init = true;
 	}
 
 	void Update()
@@ -124,7 +123,7 @@ public class PictureLook : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Before Start has created the content, the work waits until frame end.
+	/// Until the base images are in the content, the work waits until frame end.
 	/// </summary>
 	public void PushImage( Texture2D __image = null )
 	{
@@ -199,6 +198,7 @@ public class PictureLook : MonoBehaviour
 		{
 			AddImage( m_imagesBase[i] );
 		}
+		m_init = true;
 	}
 
 	/// <summary>
@@ -216,13 +216,13 @@ public class PictureLook : MonoBehaviour
 			if( m_hScrollRect.content.anchoredPosition.x < _target )
 			{
 				_xPos  = _target - m_hScrollRect.content.anchoredPosition.x;
-				_xPos  = _xPos < 1 ? 1 : _xPos / 3;
+				_xPos  = _xPos < 1 ? 0 : _xPos / 3;
 				_xPos  = _xPos < 1 ? _target : m_hScrollRect.content.anchoredPosition.x + _xPos;
 			}
 			else
 			{
 				_xPos  = m_hScrollRect.content.anchoredPosition.x - _target;
-				_xPos  = _xPos < 1 ? 1 : _xPos / 3;
+				_xPos  = _xPos < 1 ? 0 : _xPos / 3;
 				_xPos  = _xPos < 1 ? _target : m_hScrollRect.content.anchoredPosition.x - _xPos;
 			}
 			m_hScrollRect.content.anchoredPosition = new Vector2( _xPos, m_hScrollRect.content.anchoredPosition.y );

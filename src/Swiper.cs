@@ -71,7 +71,6 @@ public class Swiper : MonoBehaviour
         StartCoroutine(AddImageNext());
         //autoswp
         m_autoSwp.doing = StartCoroutine(AutoSwp());
-        m_init = true;
     }
 
     void Update()
@@ -169,7 +168,7 @@ public class Swiper : MonoBehaviour
 
     public void PushImage(Texture2D __image = null)
     {
-        // Before Start has created the scroll area, the add waits until the end of the frame.
+        // Until the base images are in the scroll area, the add waits until the end of the frame.
         if(!m_init)
         {
             StartCoroutine(PushImageNext(__image));
@@ -205,6 +204,7 @@ public class Swiper : MonoBehaviour
         {
             AddImage(m_imagesBase[i]);
         }
+        m_init = true;
     }
 
     IEnumerator MoveToNear(int __count)
@@ -227,7 +227,7 @@ public class Swiper : MonoBehaviour
             if (m_hScrollRect.content.anchoredPosition.x < _target)
             {
                 _tempX = _target - m_hScrollRect.content.anchoredPosition.x;
-                _tempX = _tempX < 1 ? 1 : _tempX / 3;
+                _tempX = _tempX < 1 ? 0 : _tempX / 3;
                 if (_tempX < 1)
                 {
                     _tempX = _targetReal;
@@ -242,7 +242,7 @@ public class Swiper : MonoBehaviour
             else
             {
                 _tempX = m_hScrollRect.content.anchoredPosition.x - _target;
-                _tempX = _tempX < 1 ? 1 : _tempX / 3;
+                _tempX = _tempX < 1 ? 0 : _tempX / 3;
                 if (_tempX < 1)
                 {
                     _tempX = _targetReal;
@@ -282,7 +282,7 @@ public class Swiper : MonoBehaviour
     IEnumerator ChangeIndex(int __inx)
     {
         int _count = GetImageLoopCount();
-        if(_count == 0)
+        if(_count == 2)
         {
             yield break;
         }

@@ -185,13 +185,13 @@ public class TabBar : MonoBehaviour
             if (m_hScrollRect.content.anchoredPosition.x < _target)
             {
                 _tempX = _target - m_hScrollRect.content.anchoredPosition.x;
-                _tempX = _tempX < 1 ? 1 : _tempX / 3;
+                _tempX = _tempX < 1 ? 0 : _tempX / 3;
                 _tempX = _tempX < 1 ? _target : m_hScrollRect.content.anchoredPosition.x + _tempX;
             }
             else
             {
                 _tempX = m_hScrollRect.content.anchoredPosition.x - _target;
-                _tempX = _tempX < 1 ? 1 : _tempX / 3;
+                _tempX = _tempX < 1 ? 0 : _tempX / 3;
                 _tempX = _tempX < 1 ? _target : m_hScrollRect.content.anchoredPosition.x - _tempX;
             }
             m_hScrollRect.content.anchoredPosition = new Vector2(_tempX, m_hScrollRect.content.anchoredPosition.y);

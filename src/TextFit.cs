@@ -83,7 +83,8 @@ public class TextFit : MonoBehaviour
         IList<UILineInfo> _arr = __text.cachedTextGenerator.lines;
         for (int i = 0; i < _arr.Count; i++)
         {
-            if (m_symbolArr.Contains(__newText[_arr[i].startCharIdx].ToString()))
+            // A mark that opens the text has nothing before it to break at.
+            if (_arr[i].startCharIdx > 0 && m_symbolArr.Contains(__newText[_arr[i].startCharIdx].ToString()))
             {
                 // When the previous character is also a mark, back up one more.
                 if (m_symbolArr.Contains(__newText[_arr[i].startCharIdx - 1].ToString()))

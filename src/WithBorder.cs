@@ -129,7 +129,7 @@ public class WithBorder : MonoBehaviour
         m_colorIndex = __inx;
         foreach (GameObject _item in m_borders)
         {
-            Image _image = _item?.GetComponent<Image>();
+            Image _image = _item ? _item.GetComponent<Image>() : null;
             if (_image)
             {
                 _image.color = ConfigMain.GetDefaultMainColor(__inx, 0.8f);

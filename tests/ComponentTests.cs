@@ -79,6 +79,15 @@ public class ComponentTests : IDisposable
         _target.anchoredPosition += new Vector2(0, -50);
         App.Frames(1);
         Assert.Equal(490, _box.rect.height, 1);
+        // A floating one rises by what passes its float height, and goes back once it fits.
+        var _float = Box(m_root, 500, 100);
+        var _inside = Box(_float, 10, 100, 0, -300);
+        Add<AutoHeight>(_float, _c => (_c.m_auto, _c.m_float, _c.m_target, _c.m_floatHeight) = (true, true, _inside, 300));
+        App.Frames(1);
+        Assert.Equal(100, _float.anchoredPosition.y);
+        _inside.anchoredPosition = new Vector2(0, -100);
+        App.Frames(1);
+        Assert.Equal(0, _float.anchoredPosition.y);
     }
 
     [Fact]
@@ -88,6 +97,11 @@ public class ComponentTests : IDisposable
         Add<TextFit>(_text).m_auto = true;
         App.Frames(6);
         Assert.Equal("abcd\r\ne。f\r\ng，。kl", _text.text);
+        // A mark that opens the text stays, and the rest is fitted all the same.
+        var _opening = Add<Text>(Box(m_root, 100, 40), _t => (_t.fontSize, _t.text) = (20, "：abcd。fg"));
+        Add<TextFit>(_opening).m_auto = true;
+        App.Frames(6);
+        Assert.Equal("：abc\r\nd。fg", _opening.text);
     }
 
     [Fact]
@@ -216,6 +230,15 @@ public class ComponentTests : IDisposable
         Assert.Equal((_images[0], _images[2], -400f, 2000f, 300f), (_shown, _content.GetChild(0).GetComponent<ItemSwiperList>().m_picture.texture, _content.anchoredPosition.x, _content.rect.width, _content.rect.height));
         App.Until(() => _shown == _images[2] && _content.anchoredPosition.x == -1200);
         App.Until(() => _shown == _images[0] && _content.anchoredPosition.x == -400);
+        // One that starts with no images shows the first one pushed.
+        int _at = -1;
+        var _empty = Add<Swiper>(Box(m_root, 400, 300), _c => (_c.m_auto, _c.m_viewPort, _c.m_imagesBase) = (true, (RectTransform)_c.transform, new Texture2D[0]));
+        _empty.SetChange((_o, _i) => _at = _i);
+        var _slides = Carousel(_empty);
+        App.Frames(2);
+        _empty.PushImage(_images[1]);
+        App.Frames(2);
+        Assert.Equal((1, -400f), (_at, _slides.anchoredPosition.x));
     }
 
     [Fact]
@@ -240,6 +263,20 @@ public class ComponentTests : IDisposable
         App.Frames(30);
         Assert.Equal((2, -800f, new Vector2(-38, 30)), (_tab, _tabs.anchoredPosition.x, _outer.anchoredPosition));
         Assert.Equal((2, -800f, 300f), (_picture, _pictures.anchoredPosition.x, _pictures.GetChild(2).GetComponent<ItemPictureLookList>().m_picture.GetComponent<RawImageMonoHeight>().m_rayHeight));
+        // Images pushed or replaced by another script in the frame the gallery starts come after its own.
+        var _own = new[] { new Texture2D(1, 1), new Texture2D(2, 2) };
+        var (_pushed, _replaced) = (new Texture2D(3, 3), new Texture2D(4, 4));
+        var _early = Add<PictureLook>(Box(m_root, 400, 300), _c => (_c.m_viewPort, _c.m_imagesBase) = ((RectTransform)_c.transform, _own));
+        Add<Later>(m_root, _c => _c.m_do = () => { _early.PushImage(_pushed); _early.ReplaceImage(_replaced, 1); });
+        var _pages = Carousel(_early);
+        Assert.Equal(new Texture[] { _own[0], _replaced, _pushed }, _pages.Cast<Transform>().Select(_t => _t.GetComponent<ItemPictureLookList>().m_picture.texture));
+    }
+
+    // Runs its action from its first Update, as another script of the page would: after the frame's Start calls.
+    class Later : MonoBehaviour
+    {
+        public Action m_do;
+        void Update() { m_do?.Invoke(); m_do = null; }
     }
 
     [Fact]
@@ -264,6 +301,9 @@ public class ComponentTests : IDisposable
         Assert.Equal(("click 0", "hold up 0", "50"), (Press(0), Press(40), Press(3, true)));
         _button.LongDragAction(_d => _seen += "grab ", _d => _seen += "move ", _d => _seen += "drop ", 0.5f);
         Assert.Equal("hold grab move drop up 50", Press(40, true));
+        // Released after the drag timer only: the touch timer goes with the press.
+        _button.LongDragAction(_d => _seen += "grab ", _d => _seen += "move ", _d => _seen += "drop ", 0.2f);
+        Assert.Equal("up 50", Press(20));
     }
 
     // A page sending pictures, as a page with a picture form would.

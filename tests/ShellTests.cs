@@ -85,6 +85,11 @@ public class ShellTests : IDisposable
         App.Frames(1);
         Assert.Equal("Mine", Pages());
         Assert.True(Shown<ControllerBottomNav>());
+        // dropping the stack and pushing a page in one frame keeps the bar for the new page
+        Push("VipNote");
+        ControllerMain.PopAllCanvas();
+        Push("Note");
+        Assert.Equal((true, "隐私政策与服务协议"), (Shown<ControllerTopNav>(), Title()));
     }
 
     [Fact]
@@ -182,6 +187,10 @@ public class ShellTests : IDisposable
         Assert.True(Shown<ControllerToast>());
         App.Frames(20);
         Assert.False(Shown<ControllerToast>());
+        bool _done = false;
+        ControllerToast.Show("好", 0.1f, () => _done = true);
+        App.Frames(10);
+        Assert.True(_done);
     }
 
     [Fact]

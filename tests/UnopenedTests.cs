@@ -234,6 +234,10 @@ public class UnopenedTests
             Assert.Equal(ControllerMain.InitType.FinishVideo, _counter.GetValue(_main));
             Chain("MulLoadSplashAd", new[] { "a", "b" }, new[] { 1, 0 }, 2);
             Assert.Equal((ControllerMain.InitType)2, _counter.GetValue(_main));
+            // a splash loaded after the start finished leaves it finished
+            _counter.SetValue(_main, ControllerMain.InitType.FinishAllMin);
+            Chain("MulLoadSplashAd", new[] { "a" }, null, 0);
+            Assert.True(ControllerMain.IsFinish());
         }
         finally
         {
