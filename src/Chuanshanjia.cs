@@ -60,7 +60,8 @@ public class Chuanshanjia
                 {
                     var _unityActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
                     // On Android m_adObject is assigned later, on the UI thread, so it can still
-                    // be null when the constructor returns. LoadSplashAdNext polls for it.
+                    // be null when the constructor returns. LoadSplashAdNext and LoadRewardVideoAdNext
+                    // poll for it.
                     _unityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                     {
                         var _mAds = _unityActivity.Get<AndroidJavaObject>("mAds");
@@ -225,7 +226,7 @@ public class Chuanshanjia
                     () => { __mono.StartCoroutine(ClickRewardVideoAd(__clickCB, __reqPost)); }, __closeCB));
         };
 
-        Tools.PlatformCall(() => { _action.Invoke(); }, () => { _action.Invoke(); },
+        Tools.PlatformCall(() => { _action.Invoke(); }, () => { __mono.StartCoroutine(LoadRewardVideoAdNext(_action)); },
             () =>
             {
                 // With neither native plugin, this reports a loaded and finished video at once,
@@ -307,6 +308,16 @@ public class Chuanshanjia
         }, null);
     }
 
+    private System.Collections.IEnumerator LoadRewardVideoAdNext(Action __action)
+    {
+        while (m_adObject == null)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+
+        __action.Invoke();
+    }
+
     private System.Collections.IEnumerator LoadRewardVideoAd(Action<bool> __loadCB, bool __isDone, bool __reqPost)
     {
         yield return new WaitForEndOfFrame();
@@ -351,7 +362,7 @@ public class Chuanshanjia
         if (__reqPost)
         {
             yield return HttpLoad.DynPost(
-                ConfigMain.GetWebRoot() + "xchuanshanjia.php?webNo=000001&type=click&uid=" +
+                ConfigMain.GetWebRoot() + "xchuanshanjia.php?webNo=000001&type=click&user_id=" +
                 ControllerMain.GetMyGuidID(),
                 BuildPostRewardData("click"),
                 (__request) => { __clickCB?.Invoke(); });

@@ -105,8 +105,8 @@ public class ChuanshanjiaSplashAd : ISplashAdListener
         }
 
         /// <summary>
-        /// On Android m_ad is read later on the UI thread, so it must still be non-null when that
-        /// runnable runs.
+        /// On Android m_ad is read later on the UI thread; a second closing event finds it already
+        /// hidden and nulled, and does nothing.
         /// </summary>
         private void DestorySplash()
         {
@@ -118,6 +118,10 @@ public class ChuanshanjiaSplashAd : ISplashAdListener
                         var _unityActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
                         _unityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                         {
+                            if (m_target.m_ad == null)
+                            {
+                                return;
+                            }
                             using (var _AdsHelper =
                                    new AndroidJavaClass(ConfigMain.GetPacketName("chuanshanjia", "ChuanshanjiaHelper")))
                             {

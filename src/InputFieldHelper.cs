@@ -235,7 +235,7 @@ UnityEngine.EventSystems.IEndDragHandler
 		Tools.PlatformCall
 		(
 			() => { },// Windows
-			() => { StartCoroutine(BeginEditingProgamInAndroid(_id)); },// Android
+			() => { m_progAmi = StartCoroutine(BeginEditingProgamInAndroid(_id)); },// Android; StopEditingProgam stops it
 			() => { StartCoroutine(BeginEditingProgamInPC()); }// Mac
 		);
 	}

@@ -64,7 +64,8 @@ public class MonoBehaviourEx : MonoBehaviour
                 break;
             case PostType.Comd:
                 {
-                    if(m_postHelper.Busy)
+                    // A post whose page is gone went with it.
+                    if(m_postHelper.Busy && m_postHelper.Owner != null)
                     {
                         ControllerToast.Show("操作太频繁，请稍后再试", 1.5f);
                         return;
@@ -79,6 +80,7 @@ public class MonoBehaviourEx : MonoBehaviour
         {
             m_postHelper.Type = __type;
             m_postHelper.Busy = true;
+            m_postHelper.Owner = this;
             int dynCounter = 0;
             DecodeJson[] fileList = new DecodeJson[__list.Length];
             JsonData jsonData = new JsonData();
@@ -116,9 +118,10 @@ public class MonoBehaviourEx : MonoBehaviour
                     using (AndroidJavaClass wxJc = new AndroidJavaClass(ConfigMain.GetPacketName("wxapi.WXEntryActivity")))
                     {
                         wxJc.CallStatic("WechatPay", __wxJson.Get<string>("appId"), __wxJson.Get<string>("partnerid"), __wxJson.Get<string>("prepayid"), __wxJson.Get<string>("package"), __wxJson.Get<string>("nonceStr"), __wxJson.Get<int>("timeStamp").ToString(), __wxJson.Get<string>("paySign"));
-                        StartCoroutine(WeixinPayWaitForResult(__action, 30));
                     }
                 }));
+                // The wait runs on Unity's thread; the Java call is queued on Android's.
+                StartCoroutine(WeixinPayWaitForResult(__action, 30));
             }
         }
     }
@@ -135,14 +138,16 @@ public class MonoBehaviourEx : MonoBehaviour
             using (AndroidJavaClass jc = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
             {
                 AndroidJavaObject ajoUnityActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+                // Encoded here: the runnable runs on Android's thread, where Unity can't encode.
+                byte[] iconData = m_shareIconFast.EncodeToJPG();
                 ajoUnityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                 {
                     using (AndroidJavaClass wxJc = new AndroidJavaClass(ConfigMain.GetPacketName("wxapi.WXEntryActivity")))
                     {
-                        wxJc.CallStatic("WechatShareWeb", __link, __title, __detail, m_shareIconFast.EncodeToJPG(), __scene);
-                        StartCoroutine(WeixinShareWebWaitForResult(__action, 30));
+                        wxJc.CallStatic("WechatShareWeb", __link, __title, __detail, iconData, __scene);
                     }
                 }));
+                StartCoroutine(WeixinShareWebWaitForResult(__action, 30));
             }
         }
     }
@@ -159,14 +164,16 @@ public class MonoBehaviourEx : MonoBehaviour
             using (AndroidJavaClass jc = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
             {
                 AndroidJavaObject ajoUnityActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+                // Encoded here: the runnable runs on Android's thread, where Unity can't encode.
+                byte[] iconData = m_shareIconFast.EncodeToJPG();
                 ajoUnityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
                 {
                     using (AndroidJavaClass wxJc = new AndroidJavaClass(ConfigMain.GetPacketName("wxapi.WXEntryActivity")))
                     {
-                        wxJc.CallStatic("WechatShareImage", __path, __data, m_shareIconFast.EncodeToJPG(), __scene);
-                        StartCoroutine(WeixinShareWebWaitForResult(__action, 30));
+                        wxJc.CallStatic("WechatShareImage", __path, __data, iconData, __scene);
                     }
                 }));
+                StartCoroutine(WeixinShareWebWaitForResult(__action, 30));
             }
         }
     }
@@ -186,9 +193,9 @@ public class MonoBehaviourEx : MonoBehaviour
                     using (AndroidJavaClass wxJc = new AndroidJavaClass(ConfigMain.GetPacketName("wxapi.WXEntryActivity")))
                     {
                         wxJc.CallStatic("WechatLogin", "wx_login");
-                        StartCoroutine(WeixinGetDataWaitForResult(__action, 5));
                     }
                 }));
+                StartCoroutine(WeixinGetDataWaitForResult(__action, 5));
             }
         }
     }
@@ -208,9 +215,9 @@ public class MonoBehaviourEx : MonoBehaviour
                     using (AndroidJavaClass wxJc = new AndroidJavaClass(ConfigMain.GetPacketName("wxapi.WXEntryActivity")))
                     {
                         wxJc.CallStatic("WechatLogin", "wx_login");
-                        StartCoroutine(WeixinLoginWaitForResult(__action, 5));
                     }
                 }));
+                StartCoroutine(WeixinLoginWaitForResult(__action, 5));
             }
         }
     }
@@ -230,9 +237,9 @@ public class MonoBehaviourEx : MonoBehaviour
                     using (AndroidJavaClass zfbJc = new AndroidJavaClass(ConfigMain.GetPacketName("zfbapi.ZFBConnectHelper")))
                     {
                         zfbJc.CallStatic("AlipayPay", ajoUnityActivity, __zfbJson.Get<string>("url"));
-                        StartCoroutine(ZhifubaoPayWaitForResult(__action, 30));
                     }
                 }));
+                StartCoroutine(ZhifubaoPayWaitForResult(__action, 30));
             }
         }
     }
@@ -573,7 +580,14 @@ public class MonoBehaviourEx : MonoBehaviour
                     StartCoroutine(HttpLoad.DynGet(Tools.GetWxAccessTokenUrl(value), (__request) =>
                     {
                         DecodeJson accessTokenJsonData = Tools.GetVisibleJson(__request.downloadHandler.text);
-                        AnalysisLoginList(accessTokenJsonData, __action);
+                        if (accessTokenJsonData != null)
+                        {
+                            AnalysisLoginList(accessTokenJsonData, __action);
+                        }
+                        else
+                        {
+                            __action?.Invoke(null);
+                        }
                     }));
                 }
             }
@@ -610,7 +624,14 @@ public class MonoBehaviourEx : MonoBehaviour
                     StartCoroutine(HttpLoad.DynGet(Tools.GetWxAccessTokenUrl(value), (__request) =>
                     {
                         DecodeJson accessTokenJsonData = Tools.GetVisibleJson(__request.downloadHandler.text);
-                        AnalysisLoginList(accessTokenJsonData, __action);
+                        if (accessTokenJsonData != null)
+                        {
+                            AnalysisLoginList(accessTokenJsonData, __action);
+                        }
+                        else
+                        {
+                            __action?.Invoke(null);
+                        }
                     }));
                 }
             }
@@ -649,7 +670,7 @@ public class MonoBehaviourEx : MonoBehaviour
             DecodeJson userInfoJsonData = Tools.GetVisibleJson(__request.downloadHandler.text);
             if (userInfoJsonData != null)
             {
-                __action(userInfoJsonData);
+                __action?.Invoke(userInfoJsonData);
             }
             else
             {
@@ -683,7 +704,15 @@ public class MonoBehaviourEx : MonoBehaviour
     {
         if (m_postHelper.Ami != null)
         {
-            StopCoroutine(m_postHelper.Ami);
+            // The post runs on the page that sent it.
+            if (m_postHelper.Owner != null)
+            {
+                m_postHelper.Owner.StopCoroutine(m_postHelper.Ami);
+            }
+            if (m_postHelper.Busy && m_postHelper.Type == PostType.Comd)
+            {
+                ControllerLoadBar.Hide();
+            }
             m_postHelper.Busy = false;
         }
     }
@@ -691,6 +720,7 @@ public class MonoBehaviourEx : MonoBehaviour
     private class PostHelper
     {
         public Coroutine Ami;
+        public MonoBehaviourEx Owner;
         public bool Busy;
         public PostType Type;
 

@@ -291,10 +291,28 @@ public class ShellTests : IDisposable
         App.Until(() => _answer[0] != null);
         App.Frames(60);
         Assert.Equal(1, _calls);
+        // so does a Kill from another page
+        var _other = new GameObject("other").AddComponent<PostPage>();
+        _page.Send("game_null", _json => ++_calls, PostType.Base);
+        App.Frames(1);
+        _other.Send("game_null", _json => _answer = _json, PostType.Kill);
+        App.Until(() => _answer[0] != null);
+        App.Frames(60);
+        Assert.Equal(2, _calls);
+        // a command whose page is gone holds up no later one
+        var _gone = new GameObject("gone").AddComponent<PostPage>();
+        _gone.Send("game_null", null, PostType.Comd);
+        UnityEngine.Object.Destroy(_gone.gameObject);
+        App.Frames(1);
+        _answer = null;
+        _other.Send("game_null", _json => _answer = _json, PostType.Comd);
+        Assert.NotNull(_answer);
+        App.Until(() => _answer[0] != null);
+        UnityEngine.Object.Destroy(_other.gameObject);
         // code != 0: a toast, and the page gets no answer
         _page.Send("game_unknown", _json => ++_calls, PostType.Base);
         App.Until(() => App.Screen().Contains("参数错误"));
-        Assert.Equal(2, _calls);
+        Assert.Equal(3, _calls);
         UnityEngine.Object.Destroy(_page.gameObject);
     }
 

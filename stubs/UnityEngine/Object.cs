@@ -189,7 +189,8 @@ namespace UnityEngine
         internal bool m_awoken, m_started, m_onEnabled;
 
         public Coroutine StartCoroutine(IEnumerator __routine) { return Engine.StartCoroutine(this, __routine); }
-        public void StopCoroutine(Coroutine __routine) { Engine.StopCoroutine(__routine); }
+        // Only a coroutine this behaviour started: one of another behaviour runs on.
+        public void StopCoroutine(Coroutine __routine) { if (__routine != null && (object)__routine.m_owner == this) Engine.StopCoroutine(__routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
