@@ -46,6 +46,7 @@ public class PageShareLink : MonoBehaviourEx {
             delegate(string __url){
                 ControllerToast.Show("图片已保存", 1.5f, null);
             },"jpg");
+            Destroy(__tpl);
         });
 
         m_submit.share.onClick.AddListener(delegate(){
