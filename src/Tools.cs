@@ -144,13 +144,14 @@ public class Tools
     public static float FixNumber(float __in, int __lit = 2)
     {
         float _fix = Mathf.Pow(10,__lit);
+        // Scaled in decimal: a float such as 0.251f sits just under 0.251, and would floor to 0.25.
         if(__in > 0)
         {
-            return Mathf.Floor(__in * _fix) / _fix;
+            return Mathf.Floor((float)((decimal)__in * (decimal)_fix)) / _fix;
         }
         else
         {
-            return -Mathf.Floor(-__in * _fix) / _fix;
+            return -Mathf.Floor(-(float)((decimal)__in * (decimal)_fix)) / _fix;
         }
     }
     public static void SaveFile(string __file,string __data)

@@ -18,7 +18,6 @@ public class ExamTests
     private static void Ready()
     {
         App.Until(() => App.All<PageExam>().Count() == 1 && App.All<ItemExamList>().Any() && !ControllerLoadBar.IsShow());
-        App.Idle();
         if (App.All<FrontAskjoinBox>().Any()) Tap(App.All<ControllerFrontBar>().First());
         Assert.False(ControllerFrontBar.IsShow());
     }

@@ -20,4 +20,10 @@ public class ToolsTests
         Assert.True(Tools.IsSaveBuffDiffButIgnoreSmall(new float[] { 0, 0 }, new float[] { 0, 0, 0 }));
         Assert.Equal("一千零一", Tools.NumberToChineseCount("1001", true));
     }
+
+    [Fact]
+    public void FixNumberCutsAtItsDigitAndKeepsTheDigitsAbove()
+    {
+        Assert.Equal((0.251f, -0.251f, 0.25f), (Tools.FixNumber(0.251f, 3), Tools.FixNumber(-0.251f, 3), Tools.FixNumber(0.2519f)));
+    }
 }
