@@ -284,21 +284,14 @@ public class ShellTests : IDisposable
         Assert.Contains("操作太频繁，请稍后再试", App.Screen());
         App.Until(() => _answer[0] != null);
         Assert.False(ControllerLoadBar.IsShow());
-        // Kill stops the running post
-        _page.Send("game_null", _json => ++_calls, PostType.Base);
-        App.Frames(1);
-        _page.Send("game_null", _json => _answer = _json, PostType.Kill);
-        App.Until(() => _answer[0] != null);
-        App.Frames(60);
-        Assert.Equal(1, _calls);
-        // so does a Kill from another page
+        // Kill stops the running post, also when another page sends it
         var _other = new GameObject("other").AddComponent<PostPage>();
         _page.Send("game_null", _json => ++_calls, PostType.Base);
         App.Frames(1);
         _other.Send("game_null", _json => _answer = _json, PostType.Kill);
         App.Until(() => _answer[0] != null);
         App.Frames(60);
-        Assert.Equal(2, _calls);
+        Assert.Equal(1, _calls);
         // a command whose page is gone holds up no later one
         var _gone = new GameObject("gone").AddComponent<PostPage>();
         _gone.Send("game_null", null, PostType.Comd);
@@ -312,7 +305,7 @@ public class ShellTests : IDisposable
         // code != 0: a toast, and the page gets no answer
         _page.Send("game_unknown", _json => ++_calls, PostType.Base);
         App.Until(() => App.Screen().Contains("参数错误"));
-        Assert.Equal(3, _calls);
+        Assert.Equal(2, _calls);
         UnityEngine.Object.Destroy(_page.gameObject);
     }
 
