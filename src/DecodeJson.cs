@@ -66,7 +66,7 @@ public class DecodeJson
 			{
 				if( _data.IsDouble == true )
 				{
-					return (T)Convert.ChangeType( (double)(double)_data, typeof(T) );
+					return (T)Convert.ChangeType( (double)_data, typeof(T) );
 				}
 				else if( _data.IsInt == true )
 				{
