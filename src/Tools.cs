@@ -521,7 +521,7 @@ public class Tools
         string _base = __base.ToString();
         for (int i = 0; i < __values.Length; i++)
         {
-            if (_base.ToString() == __values[i])
+            if (_base == __values[i])
             {
                 return true;
             }
@@ -537,7 +537,7 @@ public class Tools
         string _base = __base.ToString();
         for (int i = 0; i < __values.Length; i++)
         {
-            if (_base.ToString() == __values[i])
+            if (_base == __values[i])
             {
                 return false;
             }
@@ -754,9 +754,9 @@ public class Tools
     {
         BarcodeWriter _bw = new BarcodeWriter();
         _bw.Options = new ZXing.Common.EncodingOptions();
-        _bw.Options.Height = (256);
-        _bw.Options.Width = (256);
-        _bw.Options.Margin = (0);
+        _bw.Options.Height = 256;
+        _bw.Options.Width = 256;
+        _bw.Options.Margin = 0;
         _bw.Options.Hints.Add(ZXing.EncodeHintType.CHARACTER_SET, "UTF-8");
         _bw.Format = BarcodeFormat.QR_CODE;
         Color32[] _c = _bw.Write(__text);
