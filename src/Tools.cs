@@ -768,8 +768,6 @@ public class Tools
     public static Texture2D BuildByte64Texture(string __base64)
     {
         byte[] _dat = Convert.FromBase64String(__base64);
-        Stream _stream = new MemoryStream();
-        _stream.Write(_dat, 0, _dat.Length);
         Texture2D _tex = new Texture2D(0, 0);
         _tex.LoadImage(_dat);
         return _tex;
