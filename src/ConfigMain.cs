@@ -202,8 +202,6 @@ public class ConfigMain
 
 	public static string GetWebRoot()
 	{
-		RuntimePlatform __platform = Application.platform;
-
 		return "http://www.quizserver.example/";
 	}
 
