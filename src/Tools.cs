@@ -734,10 +734,10 @@ public class Tools
         }
         return _jOids;
     }
-    public static Texture2D RenderToTexture(float __omg = 1)
+    public static Texture2D RenderToTexture(float __scale = 1)
     {
-        int _width = (int)(Screen.width * __omg);
-        int _height = (int)(Screen.height * __omg);
+        int _width = (int)(Screen.width * __scale);
+        int _height = (int)(Screen.height * __scale);
         RenderTexture _rt = new RenderTexture(_width, _height, 24);
         Texture2D _render = new Texture2D(_width, _height);
         Camera _camera = ControllerMain.GetCamera();
