@@ -782,10 +782,10 @@ public class Tools
     }
     public static void RandSortArray<T>(T[] __list)
     {
-        byte[] _ugly = new byte[__list.Length];
+        byte[] _keys = new byte[__list.Length];
         System.Random rd = new System.Random();
-        rd.NextBytes(_ugly);
-        Array.Sort(_ugly, __list);
+        rd.NextBytes(_keys);
+        Array.Sort(_keys, __list);
     }
     public static double GetDistance(double __lat1, double __lng1, double __lat2, double __lng2)
     {
