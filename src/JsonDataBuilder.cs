@@ -88,12 +88,12 @@ public class JsonDataBuilder {
 	public const int GetTaskListBaseCount				= 12;
 	public const int GetMineExamSenderListBaseCount		= 15;
 	//数据缓存Map
-	private static Dictionary<LazyType, Koob> m_lazyDic	= new Dictionary<LazyType, Koob>();
+	private static Dictionary<LazyType, CacheEntry> m_lazyDic	= new Dictionary<LazyType, CacheEntry>();
 	//数据保存Map
-	private static Dictionary<SaveType, Nood> m_saveDic	= new Dictionary<SaveType, Nood>();
+	private static Dictionary<SaveType, SaveEntry> m_saveDic	= new Dictionary<SaveType, SaveEntry>();
 
 	//缓存对象
-	private class Koob{
+	private class CacheEntry{
 		/// <summary>
 		/// Cache entry. Data holds the last accepted result. ReadyTime is when the last request was
 		/// built. FinishTime is the ReadyTime of the last accepted result, 0 for none. UpdateTime
@@ -107,7 +107,7 @@ public class JsonDataBuilder {
 		/// <summary>
 		/// Without an explicit lifetime the entry refreshes after 3600 seconds.
 		/// </summary>
-		public Koob(Func<LazyType, JsonData> __action, int __updateTime = 3600){
+		public CacheEntry(Func<LazyType, JsonData> __action, int __updateTime = 3600){
 			Data = null;
 			ReadyTime = 0;
 			FinishTime = 0;
@@ -116,29 +116,29 @@ public class JsonDataBuilder {
 		}
 	}
 	//保存对象
-	private class Nood{
-		public class Omg{
+	private class SaveEntry{
+		public class Source{
 			public LazyType LazyType {get; set;}
 			/// <summary>
 			/// Stays 0 until the first SaveSaffer.
 			/// </summary>
 			public int FinishTime {get; set;}
-			public Omg(LazyType __lazyType){
+			public Source(LazyType __lazyType){
 				LazyType = __lazyType;
 				FinishTime = 0;
 			}
 		}
 		/// <summary>
 		/// Merged data kept beside the caches. It stays valid only while its source types keep the
-		/// FinishTime stored in each Omg.
+		/// FinishTime stored in each Source.
 		/// </summary>
 		public DecodeJson Data {get; set;}
-		public List<Omg> LazyType {get; set;}
-		public Nood(params LazyType[] __lazyTypes){
+		public List<Source> Sources {get; set;}
+		public SaveEntry(params LazyType[] __lazyTypes){
 			Data = null;
-			LazyType = new List<Omg>();
+			Sources = new List<Source>();
 			foreach(var __unit in __lazyTypes){
-				LazyType.Add(new Omg(__unit));
+				Sources.Add(new Source(__unit));
 			}
 		}
 	}
@@ -149,49 +149,49 @@ public class JsonDataBuilder {
 	//初始化数据
 	public static void Init(){
 		//初始化 缓存器
-		m_lazyDic.Add(LazyType.GetMineAdmin					, new Koob(GetMineAdmin, 300));
+		m_lazyDic.Add(LazyType.GetMineAdmin					, new CacheEntry(GetMineAdmin, 300));
 		// Dictionary.Add throws ArgumentException on a duplicate key, so Init must run once only,
 		// and before any lookup below. The second argument is the lifetime in seconds; when it is
-		// left out, Koob uses 3600.
-		m_lazyDic.Add(LazyType.GetMineActive				, new Koob(GetMineActive, 300));
-		m_lazyDic.Add(LazyType.GetMineChildren				, new Koob(GetMineChildren));
-		m_lazyDic.Add(LazyType.GetMineChildrenListBase		, new Koob(GetMineChildrenListBase));
+		// left out, CacheEntry uses 3600.
+		m_lazyDic.Add(LazyType.GetMineActive				, new CacheEntry(GetMineActive, 300));
+		m_lazyDic.Add(LazyType.GetMineChildren				, new CacheEntry(GetMineChildren));
+		m_lazyDic.Add(LazyType.GetMineChildrenListBase		, new CacheEntry(GetMineChildrenListBase));
 		//
-		m_lazyDic.Add(LazyType.GetChildrenRewardInFile		, new Koob(GetChildrenRewardInFile, 86400));
-		m_lazyDic.Add(LazyType.GetVersionInFile				, new Koob(GetVersionInFile, 86400));
-		m_lazyDic.Add(LazyType.GetExamInFile				, new Koob(GetExamInFile, 86400));
-		m_lazyDic.Add(LazyType.GetCashInFile				, new Koob(GetCashInFile, 86400));
-		m_lazyDic.Add(LazyType.GetCashJoinInFile			, new Koob(GetCashJoinInFile, 86400));
-		m_lazyDic.Add(LazyType.GetCashLimitInFile			, new Koob(GetCashLimitInFile, 86400));
-		m_lazyDic.Add(LazyType.GetVipRewardInFile			, new Koob(GetVipRewardInFile, 86400));
+		m_lazyDic.Add(LazyType.GetChildrenRewardInFile		, new CacheEntry(GetChildrenRewardInFile, 86400));
+		m_lazyDic.Add(LazyType.GetVersionInFile				, new CacheEntry(GetVersionInFile, 86400));
+		m_lazyDic.Add(LazyType.GetExamInFile				, new CacheEntry(GetExamInFile, 86400));
+		m_lazyDic.Add(LazyType.GetCashInFile				, new CacheEntry(GetCashInFile, 86400));
+		m_lazyDic.Add(LazyType.GetCashJoinInFile			, new CacheEntry(GetCashJoinInFile, 86400));
+		m_lazyDic.Add(LazyType.GetCashLimitInFile			, new CacheEntry(GetCashLimitInFile, 86400));
+		m_lazyDic.Add(LazyType.GetVipRewardInFile			, new CacheEntry(GetVipRewardInFile, 86400));
 		//
-		m_lazyDic.Add(LazyType.GetShareListPic				, new Koob(GetShareListPic, 86400));
-		m_lazyDic.Add(LazyType.GetShareListLink				, new Koob(GetShareListLink, 86400));
-		m_lazyDic.Add(LazyType.GetChongzhiList				, new Koob(GetChongzhiList, 86400));
-		m_lazyDic.Add(LazyType.GetVipListKey				, new Koob(GetVipListKey, 86400));
-		m_lazyDic.Add(LazyType.GetTaskListTop				, new Koob(GetTaskListTop, 600));
+		m_lazyDic.Add(LazyType.GetShareListPic				, new CacheEntry(GetShareListPic, 86400));
+		m_lazyDic.Add(LazyType.GetShareListLink				, new CacheEntry(GetShareListLink, 86400));
+		m_lazyDic.Add(LazyType.GetChongzhiList				, new CacheEntry(GetChongzhiList, 86400));
+		m_lazyDic.Add(LazyType.GetVipListKey				, new CacheEntry(GetVipListKey, 86400));
+		m_lazyDic.Add(LazyType.GetTaskListTop				, new CacheEntry(GetTaskListTop, 600));
 		//
-		m_lazyDic.Add(LazyType.GetSysLetterListBase			, new Koob(GetSysLetterListBase));
-		m_lazyDic.Add(LazyType.GetTaskListBase				, new Koob(GetTaskListBase, 600));
-		m_lazyDic.Add(LazyType.GetTaskListBaseWKD			, new Koob(GetTaskListBaseWKD, 600));
-		m_lazyDic.Add(LazyType.GetMineExamSenderListBase	, new Koob(GetMineExamSenderListBase, 600));
+		m_lazyDic.Add(LazyType.GetSysLetterListBase			, new CacheEntry(GetSysLetterListBase));
+		m_lazyDic.Add(LazyType.GetTaskListBase				, new CacheEntry(GetTaskListBase, 600));
+		m_lazyDic.Add(LazyType.GetTaskListBaseWKD			, new CacheEntry(GetTaskListBaseWKD, 600));
+		m_lazyDic.Add(LazyType.GetMineExamSenderListBase	, new CacheEntry(GetMineExamSenderListBase, 600));
 		//
-		m_lazyDic.Add(LazyType.GetLinkManNoteListBase		, new Koob(GetLinkManNoteListBase, 86400));
-		m_lazyDic.Add(LazyType.GetWechatLocNoteListBase		, new Koob(GetWechatLocNoteListBase, 60));
-		m_lazyDic.Add(LazyType.GetCashSetNoteListBase		, new Koob(GetCashSetNoteListBase, 300));
-		m_lazyDic.Add(LazyType.GetCashJoinNoteListBase		, new Koob(GetCashJoinNoteListBase, 300));
-		m_lazyDic.Add(LazyType.GetGoldLookNoteListBase		, new Koob(GetGoldLookNoteListBase, 300));
-		m_lazyDic.Add(LazyType.GetFriendNoteListBase		, new Koob(GetFriendNoteListBase, GetGoldLookNoteListBaseCount));
-		m_lazyDic.Add(LazyType.GetFriendNoteListTopBase		, new Koob(GetFriendNoteListTopBase, 600));
+		m_lazyDic.Add(LazyType.GetLinkManNoteListBase		, new CacheEntry(GetLinkManNoteListBase, 86400));
+		m_lazyDic.Add(LazyType.GetWechatLocNoteListBase		, new CacheEntry(GetWechatLocNoteListBase, 60));
+		m_lazyDic.Add(LazyType.GetCashSetNoteListBase		, new CacheEntry(GetCashSetNoteListBase, 300));
+		m_lazyDic.Add(LazyType.GetCashJoinNoteListBase		, new CacheEntry(GetCashJoinNoteListBase, 300));
+		m_lazyDic.Add(LazyType.GetGoldLookNoteListBase		, new CacheEntry(GetGoldLookNoteListBase, 300));
+		m_lazyDic.Add(LazyType.GetFriendNoteListBase		, new CacheEntry(GetFriendNoteListBase, GetGoldLookNoteListBaseCount));
+		m_lazyDic.Add(LazyType.GetFriendNoteListTopBase		, new CacheEntry(GetFriendNoteListTopBase, 600));
 		//
-		m_lazyDic.Add(LazyType.GetCashSetCaseHappend		, new Koob(GetCashSetCaseHappend));
-		m_lazyDic.Add(LazyType.GetCashSetCaseNewsDone		, new Koob(GetCashSetCaseNewsDone));
-		m_lazyDic.Add(LazyType.GetCashJoinCaseHappend		, new Koob(GetCashJoinCaseHappend));
+		m_lazyDic.Add(LazyType.GetCashSetCaseHappend		, new CacheEntry(GetCashSetCaseHappend));
+		m_lazyDic.Add(LazyType.GetCashSetCaseNewsDone		, new CacheEntry(GetCashSetCaseNewsDone));
+		m_lazyDic.Add(LazyType.GetCashJoinCaseHappend		, new CacheEntry(GetCashJoinCaseHappend));
 		//初始化 存储器
-		m_saveDic.Add(SaveType.FriendNoteListUserList		, new Nood(
+		m_saveDic.Add(SaveType.FriendNoteListUserList		, new SaveEntry(
 			LazyType.GetFriendNoteListBase
 		));
-		m_saveDic.Add(SaveType.FriendNoteListTopUserList	, new Nood(
+		m_saveDic.Add(SaveType.FriendNoteListTopUserList	, new SaveEntry(
 			LazyType.GetFriendNoteListTopBase
 		));
 	}
@@ -220,7 +220,7 @@ public class JsonDataBuilder {
 			return null;
 		var __saver = m_saveDic[__type];
 		bool __boolJudge = true;
-		foreach(var __unit in __saver.LazyType){
+		foreach(var __unit in __saver.Sources){
 			// A snapshot is valid only while every source type still has the FinishTime copied
 			// when it was saved. Any save, renewal or clean of a source changes that value and
 			// makes this return null. A snapshot taken while a source was at 0 matches again after
@@ -243,10 +243,10 @@ public class JsonDataBuilder {
 		//满足特殊情况
 		if (__clean == CleanType.One){
 			//清理自身
-			var __koob = m_lazyDic[__type];
-			__koob.Data = null;
+			var __entry = m_lazyDic[__type];
+			__entry.Data = null;
 			// A FinishTime of 0 makes the next TryGetData fetch again. ReadyTime is left as it is.
-			__koob.FinishTime = 0;
+			__entry.FinishTime = 0;
 		}else{
 			//满足查找关系
 			switch(__type){
@@ -281,7 +281,7 @@ public class JsonDataBuilder {
 	public static void CleanBuffer(){
 		// Clears every cache but leaves the save snapshots alone. Those snapshots then fail their
 		// FinishTime check, unless they were taken while a source was at 0.
-		foreach(KeyValuePair<LazyType, Koob> __data in m_lazyDic){
+		foreach(KeyValuePair<LazyType, CacheEntry> __data in m_lazyDic){
 			__data.Value.Data = null;
 			__data.Value.FinishTime = 0;
 		}
@@ -290,11 +290,11 @@ public class JsonDataBuilder {
 	public static void SaveBuffer(LazyType __type, DecodeJson __dat){
 		if (__type == LazyType.Dyn || __type == LazyType.Null)
 			return;
-		var __koob = m_lazyDic[__type];
-		__koob.Data = __dat;
+		var __entry = m_lazyDic[__type];
+		__entry.Data = __dat;
 		// The lifetime starts at ReadyTime, the moment the request was built in TryGetData, not
 		// now.
-		__koob.FinishTime = __koob.ReadyTime;
+		__entry.FinishTime = __entry.ReadyTime;
 	}
 	//存储数据
 	public static void SaveSaffer(SaveType __type, DecodeJson __dat){
@@ -302,9 +302,9 @@ public class JsonDataBuilder {
 		// current FinishTimes.
 		if (__type == SaveType.No)
 			return;
-		var __nood = m_saveDic[__type];
-		__nood.Data = __dat;
-		foreach(var __unit in __nood.LazyType){
+		var __saver = m_saveDic[__type];
+		__saver.Data = __dat;
+		foreach(var __unit in __saver.Sources){
 			// Records each source's FinishTime at this moment. Save the sources with SaveBuffer
 			// first, or the snapshot stays tied to the old time.
 			__unit.FinishTime = m_lazyDic[__unit.LazyType].FinishTime;
@@ -318,17 +318,17 @@ public class JsonDataBuilder {
 			return false;
 		if (m_lazyDic[__type].Data == null)
 			return true;
-		var __koob = m_lazyDic[__type];
-		if (__koob.Data.IsSame(__dat) == false)
+		var __entry = m_lazyDic[__type];
+		if (__entry.Data.IsSame(__dat) == false)
 			return true;
 		// The data equals the cache. The lifetime is renewed without storing the new object, and
 		// save snapshots tied to this type move to the new time so merged data stays valid. When
 		// true is returned nothing is renewed, and the caller must call SaveBuffer.
-		__koob.FinishTime = __koob.ReadyTime;
+		__entry.FinishTime = __entry.ReadyTime;
 		foreach(var __unit in m_saveDic){
-			foreach(var __unit2 in __unit.Value.LazyType){
+			foreach(var __unit2 in __unit.Value.Sources){
 				if (__unit2.LazyType == __type)
-					__unit2.FinishTime = __koob.FinishTime;
+					__unit2.FinishTime = __entry.FinishTime;
 			}
 		}
 		return false;
@@ -351,14 +351,14 @@ public class JsonDataBuilder {
 		// filters.
 		int __nowTime = Convert.ToInt32((System.DateTime.Now - dt1970).TotalSeconds);
 		//比较当前时间和定时完成时间，超过定时就刷新
-		var __koob = m_lazyDic[__type];
+		var __entry = m_lazyDic[__type];
 		// Refetch only when more than UpdateTime seconds have passed since FinishTime. A
 		// FinishTime of 0 (never saved, or cleaned) always passes. With UpdateTime 300 and
 		// FinishTime 1000, now 1250 gives 250 and no fetch; now 1301 gives 301 and a fetch.
-		if (__nowTime - __koob.FinishTime > __koob.UpdateTime){
+		if (__nowTime - __entry.FinishTime > __entry.UpdateTime){
 			//要使用的，返回 已经配置好的 LazyType
-			__koob.ReadyTime = __nowTime;
-			return __koob.action(__type);
+			__entry.ReadyTime = __nowTime;
+			return __entry.action(__type);
 		}
 		//不要获取的，序列化 结构
 		__type = LazyType.Null;
