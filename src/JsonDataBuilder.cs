@@ -181,7 +181,7 @@ public class JsonDataBuilder {
 		m_lazyDic.Add(LazyType.GetCashSetNoteListBase		, new CacheEntry(GetCashSetNoteListBase, 300));
 		m_lazyDic.Add(LazyType.GetCashJoinNoteListBase		, new CacheEntry(GetCashJoinNoteListBase, 300));
 		m_lazyDic.Add(LazyType.GetGoldLookNoteListBase		, new CacheEntry(GetGoldLookNoteListBase, 300));
-		m_lazyDic.Add(LazyType.GetFriendNoteListBase		, new CacheEntry(GetFriendNoteListBase, GetGoldLookNoteListBaseCount));
+		m_lazyDic.Add(LazyType.GetFriendNoteListBase		, new CacheEntry(GetFriendNoteListBase, 30));
 		m_lazyDic.Add(LazyType.GetFriendNoteListTopBase		, new CacheEntry(GetFriendNoteListTopBase, 600));
 		//
 		m_lazyDic.Add(LazyType.GetCashSetCaseHappend		, new CacheEntry(GetCashSetCaseHappend));
@@ -1178,7 +1178,7 @@ public class JsonDataBuilder {
 	//获取 分享列表 link
 	private static JsonData GetShareListLink(LazyType __lazyType){
 		var __data = new JsonData();
-		__data["count"] = GetGoldLookNoteListBaseCount;
+		__data["count"] = 30;
 		__data["force"] = true;
 		__data["dbName"] = "temp_share";
 		__data["where"] = new JsonData();
