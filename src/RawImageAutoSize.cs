@@ -27,7 +27,7 @@ public class RawImageAutoSize : MonoBehaviour
 		var _rect     = GetComponent<RectTransform>();
 		var _image    = GetComponent<RawImage>();
 		// A missing texture counts as ratio 1.
-		float[] _current = new float[3]{ (float)(_image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f)),
+		float[] _current = new float[3]{ _image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f),
 									_rect.rect.width,
 									_rect.rect.height };
 		if( Tools.IsSaveBuffDiffButIgnoreSmall( _current, m_saveBuff ) )
@@ -57,7 +57,7 @@ public class RawImageAutoSize : MonoBehaviour
 	public void EditorKeepSize()
 	{
 		var _image    = GetComponent<RawImage>();
-		float _rat    = (float)(_image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f));
+		float _rat    = _image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f);
 		if( _rat >= m_rat )
 		{
 			SetWidth( _rat );

@@ -24,7 +24,7 @@ public class RawImageFitInBox : MonoBehaviour
 			return;
 		}
 		var _image   = GetComponent<RawImage>();
-		float[] _current = new float[3]{ (float)(_image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f)),
+		float[] _current = new float[3]{ _image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f),
 										m_rect.x, m_rect.y };
 		if( Tools.IsSaveBuffDiffButIgnoreSmall( _current, m_saveBuff ) )
 		{
@@ -52,7 +52,7 @@ public class RawImageFitInBox : MonoBehaviour
 			return;
 		}
 		float _boxRat = m_rect.x / m_rect.y;
-		float _imageRat = (float)(_image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f));
+		float _imageRat = _image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f);
 		GetComponent<RectTransform>().sizeDelta = _imageRat >= _boxRat ?
 													new Vector2( m_rect.x, m_rect.x / _imageRat ) :
 													new Vector2( m_rect.y * _imageRat, m_rect.y );

@@ -26,7 +26,7 @@ public class RawImageMonoHeight : MonoBehaviour
 		}
 		var _rect     = GetComponent<RectTransform>();
 		var _image    = GetComponent<RawImage>();
-		float[] _current = new float[2]{    (float)(_image.texture == null ? 1 : _image.texture.width  / (_image.texture.height * 1.0f)),
+		float[] _current = new float[2]{    _image.texture == null ? 1 : _image.texture.width  / (_image.texture.height * 1.0f),
 										_rect.rect.width };
 		if( Tools.IsSaveBuffDiffButIgnoreSmall( _current, m_saveBuff ) )
 		{
@@ -73,7 +73,7 @@ public class RawImageMonoHeight : MonoBehaviour
 	{
 		var _rect     = GetComponent<RectTransform>();
 		var _image    = GetComponent<RawImage>();
-		float  _ratio = (float)(_image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f));
+		float  _ratio = _image.texture == null ? 1 : _image.texture.width / (_image.texture.height * 1.0f);
 		_rect.anchorMin      = new Vector2(  0.0f, 1.0f );
 		_rect.anchorMax      = new Vector2(  1.0f, 1.0f );
 		_rect.offsetMin      = new Vector2(  0.0f, 0.0f );
