@@ -36,7 +36,6 @@ public class TextFit : MonoBehaviour
 
     public void Fit()
     {
-        Text _text = GetComponent<Text>();
         StartCoroutine(RefillText());
     }
 
