@@ -205,10 +205,10 @@ public class PictureLook : MonoBehaviour
 	/// Each frame moves a third of the gap, so 300 away goes to 200, then 133. It jumps to the
 	/// target once that third is under 1. It stops on exact arrival or after 50 frames.
 	/// </summary>
-	private IEnumerator MoveToNear( int __count )
+	private IEnumerator MoveToNear( int __inx )
 	{
 		int _maxDo = 50;
-		float _target = -__count * m_viewPort.rect.width;
+		float _target = -__inx * m_viewPort.rect.width;
 		m_hScrollRect.StopMovement();
 		while( m_hScrollRect.content.anchoredPosition.x != _target && _maxDo > 0 )
 		{

@@ -207,18 +207,18 @@ public class Swiper : MonoBehaviour
         m_init = true;
     }
 
-    IEnumerator MoveToNear(int __count)
+    IEnumerator MoveToNear(int __inx)
     {
-        // Eases toward the slide at __count, moving a third of the remaining distance each frame
+        // Eases toward the slide at __inx, moving a third of the remaining distance each frame
         // for at most 50 frames. Once a step would be under one unit it jumps to the wrapped real
         // slide instead, so arriving on an end copy lands on the slide it mirrors. Example: width
-        // 400 and __count = count-1 end at x = -400, not -(count-1)*400.
+        // 400 and __inx = count-1 end at x = -400, not -(count-1)*400.
         int _maxDo = 50;
         int _count = GetImageLoopCount();
-        int _preInx = __count;
+        int _preInx = __inx;
         _preInx = _preInx < 1 ? _count - 2 : _preInx;
         _preInx = _preInx > _count - 2 ? 1 : _preInx;
-        float _target = -__count * m_viewPort.rect.width;
+        float _target = -__inx * m_viewPort.rect.width;
         float _targetReal = -_preInx * m_viewPort.rect.width;
         m_hScrollRect.StopMovement();
         while (m_hScrollRect.content.anchoredPosition.x != _target && _maxDo > 0)

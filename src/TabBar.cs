@@ -171,12 +171,12 @@ public class TabBar : MonoBehaviour
         PushItemImmediately(__object);
     }
 
-    IEnumerator MoveToNear(int __count)
+    IEnumerator MoveToNear(int __inx)
     {
         // Moves a third of the remaining distance per frame and snaps to the target once that step
         // falls under one unit; gives up after 50 frames.
         int _maxDo = 50;
-        float _target = -__count * m_viewPort.rect.width;
+        float _target = -__inx * m_viewPort.rect.width;
 
         m_hScrollRect.StopMovement();
         while (m_hScrollRect.content.anchoredPosition.x != _target && _maxDo-->0)
