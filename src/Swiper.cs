@@ -215,11 +215,11 @@ public class Swiper : MonoBehaviour
         // 400 and __inx = count-1 end at x = -400, not -(count-1)*400.
         int _maxDo = 50;
         int _count = GetImageLoopCount();
-        int _preInx = __inx;
-        _preInx = _preInx < 1 ? _count - 2 : _preInx;
-        _preInx = _preInx > _count - 2 ? 1 : _preInx;
+        int _realInx = __inx;
+        _realInx = _realInx < 1 ? _count - 2 : _realInx;
+        _realInx = _realInx > _count - 2 ? 1 : _realInx;
         float _target = -__inx * m_viewPort.rect.width;
-        float _targetReal = -_preInx * m_viewPort.rect.width;
+        float _targetReal = -_realInx * m_viewPort.rect.width;
         m_hScrollRect.StopMovement();
         while (m_hScrollRect.content.anchoredPosition.x != _target && _maxDo > 0)
         {
