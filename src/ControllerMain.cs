@@ -346,16 +346,16 @@ public class ControllerMain : MonoBehaviourEx
         //开始淡入
 		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, null, new System.Action(m_instance.ClearBeforeCanvas)));
         
-        var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
+        var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
         if (null != __onCanvasAction)
         {
-            __onCanvasAction(_cb);
+            __onCanvasAction(_aimPage);
         }
 
-        _aimBackImage.color = _cb.GetBaseColor();
+        _aimBackImage.color = _aimPage.GetBaseColor();
 
         // Stored so ReloadCanvas can rebuild the page and run the same setup again.
-        _cb.SetInitFunc(__onCanvasAction);
+        _aimPage.SetInitFunc(__onCanvasAction);
     }
 
     public static void PushCanvas(string __profab, System.Action<MonoBehaviourEx> __onCanvasAction = null, System.Func<GameObject, IEnumerator> __onPopAction = null)
@@ -444,10 +444,10 @@ public class ControllerMain : MonoBehaviourEx
         var _aimCanvas = Object.Instantiate(Resources.Load<GameObject>(_showOldName), _aimTransform);
         _aimCanvas.name = _showOldName;
 
-        var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
-        ControllerTopNav.SetXType(_cb.GetXType());
+        var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
+        ControllerTopNav.SetXType(_aimPage.GetXType());
 
-        _aimBackImage.color = _cb.GetBaseColor();
+        _aimBackImage.color = _aimPage.GetBaseColor();
 
         var _aimRectTransform = _aimCanvas.GetComponent<RectTransform>();
         // Pushed pages sit between the top nav and the navigation bar, since the bottom nav is
@@ -460,10 +460,10 @@ public class ControllerMain : MonoBehaviourEx
         
         if (null != __onCanvasAction)
         {
-            __onCanvasAction(_cb);
+            __onCanvasAction(_aimPage);
         }
 
-        _cb.SetInitFunc(__onCanvasAction);
+        _aimPage.SetInitFunc(__onCanvasAction);
     }
 
     public static void PopCanvas()
@@ -557,8 +557,8 @@ public class ControllerMain : MonoBehaviourEx
             var _aimCanvas = Object.Instantiate(Resources.Load<GameObject>(_aim.name), _aimTransform);
             _aimCanvas.name = _aim.name;
 
-            var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
-            ControllerTopNav.SetXType(_cb.GetXType());
+            var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
+            ControllerTopNav.SetXType(_aimPage.GetXType());
 
             // The backdrop color comes from the page instance being replaced, not the new one.
             _aimBackImage.color = _monoBehaviourEx.GetBaseColor();
@@ -583,10 +583,10 @@ public class ControllerMain : MonoBehaviourEx
 
             if (null != _initFunc)
             {
-                _initFunc(_cb);
+                _initFunc(_aimPage);
             }
 
-            _cb.SetInitFunc(_initFunc);
+            _aimPage.SetInitFunc(_initFunc);
         }
     }
 
@@ -663,10 +663,10 @@ public class ControllerMain : MonoBehaviourEx
             var _aimCanvas = Object.Instantiate(Resources.Load<GameObject>(__profab), _aimTransform);
             _aimCanvas.name = __profab;
 
-            var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
-            ControllerTopNav.SetXType(_cb.GetXType());
+            var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
+            ControllerTopNav.SetXType(_aimPage.GetXType());
 
-            _aimBackImage.color = _cb.GetBaseColor();
+            _aimBackImage.color = _aimPage.GetBaseColor();
 
             var _aimRectTransform = _aimCanvas.GetComponent<RectTransform>();
             _aimRectTransform.offsetMin = new Vector2(0, ControllerBottomNav.GetTagHeight());
@@ -677,10 +677,10 @@ public class ControllerMain : MonoBehaviourEx
             
             if (null != __onCanvasAction)
             {
-                __onCanvasAction(_cb);
+                __onCanvasAction(_aimPage);
             }
 
-            _cb.SetInitFunc(__onCanvasAction);
+            _aimPage.SetInitFunc(__onCanvasAction);
         }
     }
 
