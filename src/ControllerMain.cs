@@ -84,7 +84,7 @@ public class ControllerMain : MonoBehaviourEx
         MulLoadSplashAd(new string[] { "YOUR_SPLASH_AD_ID" }, null, 0);
 		
 		//获取 config
-        StartCoroutine(HttpLoad.DynGet(ConfigMain.GetWebRoot() + "config.chao", new System.Action<UnityWebRequest>((__request) =>
+        StartCoroutine(HttpLoad.DynGet(ConfigMain.GetWebRoot() + "config.chao", (__request) =>
         {
             // The response text becomes the web version. URLs built by GetWebSite or GetPostUrl
             // before this use the value set in Awake.
@@ -120,7 +120,7 @@ public class ControllerMain : MonoBehaviourEx
                 m_initFinish = InitType.FinishAllMin;
             }
             
-        })));
+        }));
         
         StartCoroutine(Init());        
     }
@@ -344,7 +344,7 @@ public class ControllerMain : MonoBehaviourEx
         _aimRectTransform.offsetMax = new Vector2(0, 0);
 
         //开始淡入
-		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, null, new System.Action(m_instance.ClearBeforeCanvas)));
+		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, null, m_instance.ClearBeforeCanvas));
         
         var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
         if (null != __onCanvasAction)
@@ -456,7 +456,7 @@ public class ControllerMain : MonoBehaviourEx
         _aimRectTransform.offsetMax = new Vector2(0, -ControllerTopNav.GetTagHeight());
 
         //开始淡入
-		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, new System.Action(m_instance.ClearBeforeCanvas)));
+		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, m_instance.ClearBeforeCanvas));
         
         if (null != __onCanvasAction)
         {
@@ -673,7 +673,7 @@ public class ControllerMain : MonoBehaviourEx
             _aimRectTransform.offsetMax = new Vector2(0, -ControllerTopNav.GetTagHeight());
 
             //开始淡入
-            m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, new System.Action(m_instance.ClearBeforeCanvas)));
+            m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, m_instance.ClearBeforeCanvas));
             
             if (null != __onCanvasAction)
             {
