@@ -107,7 +107,7 @@ public class ControllerMain : MonoBehaviourEx
                         // counter. The config adds 999 and the splash path adds 1 on failure or
                         // close, so 999 + 1 = 1000 reaches FinishAllMin. If the config arrives
                         // first, 999 equals FinishReady and Init waits out its fallback.
-                        m_initFinish = (InitType)((int)m_initFinish + 999);
+                        m_initFinish = m_initFinish + (int)InitType.FinishReady;
                     }
                 });
             }
