@@ -691,7 +691,7 @@ public class ControllerMain : MonoBehaviourEx
         for (int i = m_instance.m_targetCanvas.childCount - 1; i >= 0; --i)
         {
             // Reads each wrapper's first child, so the list runs from the top of the stack down.
-            var _iBase = m_instance.m_targetCanvas.GetChild(i).gameObject.transform.GetChild(0).GetComponent<T>();
+            var _iBase = m_instance.m_targetCanvas.GetChild(i).GetChild(0).GetComponent<T>();
             if (null != _iBase)
             {
                 _result.Add(_iBase);

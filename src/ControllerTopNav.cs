@@ -194,7 +194,7 @@ public class ControllerTopNav : MonoBehaviour
     }
 
     public static Color GetBarColor(){
-        return m_instance.m_type.canvas.GetComponent<Image>().color;
+        return m_instance.m_type.canvas.color;
     }
 
     public static void SetPaddingTop(float __padding){
