@@ -225,20 +225,20 @@ public class ControllerTopNav : MonoBehaviour
     /// modes hide the background and count only the inset.
     /// </summary>
     public static float GetTagHeight(){
-        var T = m_instance.GetComponent<RectTransform>();
-        var O = m_instance.m_padding.GetComponent<RectTransform>();
+        var rect = m_instance.GetComponent<RectTransform>();
+        var rectPadding = m_instance.m_padding.GetComponent<RectTransform>();
 
         switch(m_instance.m_type.type){
             case Transition.Normal:
-                return (m_instance.gameObject.activeSelf ? T.rect.height : 0) + O.rect.height;
+                return (m_instance.gameObject.activeSelf ? rect.rect.height : 0) + rectPadding.rect.height;
             case Transition.NoBarLight:
-                return O.rect.height;
+                return rectPadding.rect.height;
             case Transition.NoBarDark:
-                return O.rect.height;
+                return rectPadding.rect.height;
             case Transition.Hide:
-                return O.rect.height;
+                return rectPadding.rect.height;
             default:
-                return (m_instance.gameObject.activeSelf ? T.rect.height : 0) + O.rect.height;
+                return (m_instance.gameObject.activeSelf ? rect.rect.height : 0) + rectPadding.rect.height;
         }
     }
 
