@@ -114,20 +114,17 @@ public class ControllerTopNav : MonoBehaviour
         m_type.typeList = new Stack<Transition>();
 
         // buffer and clear are inactive, so menus parked there are hidden but kept.
-        var tagA = new GameObject();
-        m_menu.buffer = tagA.AddComponent<RectTransform>();
+        m_menu.buffer = new GameObject().AddComponent<RectTransform>();
         m_menu.buffer.gameObject.SetActive(false);
         m_menu.buffer.SetParent(m_menu.target, false);
 
-        var tagB = new GameObject();
-        m_menu.clear = tagB.AddComponent<RectTransform>();
+        m_menu.clear = new GameObject().AddComponent<RectTransform>();
         m_menu.clear.gameObject.SetActive(false);
         m_menu.clear.SetParent(m_menu.target, false);
 
 
         // cell stays active and fills the menu target, so whatever sits in it is shown.
-        var tagC = new GameObject();
-        m_menu.cell = tagC.AddComponent<RectTransform>();
+        m_menu.cell = new GameObject().AddComponent<RectTransform>();
         m_menu.cell.SetParent(m_menu.target, false);
         m_menu.cell.anchorMin = new Vector2(0,0);
         m_menu.cell.anchorMax = new Vector2(1,1);
@@ -139,10 +136,7 @@ public class ControllerTopNav : MonoBehaviour
     }
 
     public static void SetTitle(string __title){
-        var title = Tools.FixString(__title, 10);
-
-
-        m_instance.m_title.value.text = title;
+        m_instance.m_title.value.text = Tools.FixString(__title, 10);
     }
 
     public static void Show(){
