@@ -91,16 +91,16 @@ public class ControllerBottomNav : MonoBehaviour
 
     public static void SetPaddingBottom(float __padding)
     {
-        RectTransform csRT = m_instance.GetComponent<RectTransform>();
+        RectTransform myRT = m_instance.GetComponent<RectTransform>();
         // The height is read before the offsets are rewritten, so the bar keeps its height. For
         // example, height 120 and padding 40 place the bar from 40 to 160 above the bottom edge.
-        float allheight = csRT.sizeDelta.y;
+        float allheight = myRT.sizeDelta.y;
 
-        csRT.anchorMin = new Vector2(0, 0);
-        csRT.anchorMax = new Vector2(1, 0);
-        csRT.pivot = new Vector2(0.5f, 0.0f);
-        csRT.offsetMin = new Vector2(0, __padding);
-        csRT.offsetMax = new Vector2(0, __padding + allheight);
+        myRT.anchorMin = new Vector2(0, 0);
+        myRT.anchorMax = new Vector2(1, 0);
+        myRT.pivot = new Vector2(0.5f, 0.0f);
+        myRT.offsetMin = new Vector2(0, __padding);
+        myRT.offsetMax = new Vector2(0, __padding + allheight);
 
         RectTransform paddingRT = m_instance.m_padding.GetComponent<RectTransform>();
         paddingRT.anchorMin = new Vector2(0, 0);
