@@ -65,17 +65,17 @@ public class ControllerFrontBar : MonoBehaviour
         // With no prefab under "Front/" by this name, the load returns null and Instantiate
         // throws.
         GameObject profab = Resources.Load<GameObject>("Front/" + __profab);
-        GameObject temp = Instantiate(profab, m_instance.m_box);
+        GameObject panel = Instantiate(profab, m_instance.m_box);
 
         AutoHeight autoHeight = m_instance.m_box.GetComponent<AutoHeight>();
         Image image = m_instance.GetComponent<Image>();
 
         // A non-zero base height caps the panel height. Zero leaves it to the target's own size.
         autoHeight.SetBaseHeight(__baseHeight);
-        autoHeight.SetTarget(temp.GetComponent<RectTransform>());
+        autoHeight.SetTarget(panel.GetComponent<RectTransform>());
 
         //  運行
-        __action?.Invoke(temp);
+        __action?.Invoke(panel);
 
         //  背景透明度
         image.color = new Color(
