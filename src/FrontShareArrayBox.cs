@@ -26,8 +26,8 @@ public class FrontShareArrayBox : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        foreach(var id in m_ids){
-            AddImageListItem(id);
+        foreach(var dat in m_ids){
+            AddImageListItem(dat);
         }
     }
 
