@@ -84,7 +84,7 @@ public class ControllerMain : MonoBehaviourEx
         MulLoadSplashAd(new string[] { "YOUR_SPLASH_AD_ID" }, null, 0);
 		
 		//获取 config
-        StartCoroutine(HttpLoad.DynGet(ConfigMain.GetWebRoot() + "config.chao", new System.Action<UnityWebRequest>((__request) =>
+        StartCoroutine(HttpLoad.DynGet(ConfigMain.GetWebRoot() + "config.chao", (__request) =>
         {
             // The response text becomes the web version. URLs built by GetWebSite or GetPostUrl
             // before this use the value set in Awake.
@@ -107,7 +107,7 @@ public class ControllerMain : MonoBehaviourEx
                         // counter. The config adds 999 and the splash path adds 1 on failure or
                         // close, so 999 + 1 = 1000 reaches FinishAllMin. If the config arrives
                         // first, 999 equals FinishReady and Init waits out its fallback.
-                        m_initFinish = (InitType)((int)m_initFinish + 999);
+                        m_initFinish = m_initFinish + (int)InitType.FinishReady;
                     }
                 });
             }
@@ -120,7 +120,7 @@ public class ControllerMain : MonoBehaviourEx
                 m_initFinish = InitType.FinishAllMin;
             }
             
-        })));
+        }));
         
         StartCoroutine(Init());        
     }
@@ -344,18 +344,18 @@ public class ControllerMain : MonoBehaviourEx
         _aimRectTransform.offsetMax = new Vector2(0, 0);
 
         //开始淡入
-		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, null, new System.Action(m_instance.ClearBeforeCanvas)));
+		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, null, m_instance.ClearBeforeCanvas));
         
-        var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
+        var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
         if (null != __onCanvasAction)
         {
-            __onCanvasAction(_cb);
+            __onCanvasAction(_aimPage);
         }
 
-        _aimBackImage.color = _cb.GetBaseColor();
+        _aimBackImage.color = _aimPage.GetBaseColor();
 
         // Stored so ReloadCanvas can rebuild the page and run the same setup again.
-        _cb.SetInitFunc(__onCanvasAction);
+        _aimPage.SetInitFunc(__onCanvasAction);
     }
 
     public static void PushCanvas(string __profab, System.Action<MonoBehaviourEx> __onCanvasAction = null, System.Func<GameObject, IEnumerator> __onPopAction = null)
@@ -444,10 +444,10 @@ public class ControllerMain : MonoBehaviourEx
         var _aimCanvas = Object.Instantiate(Resources.Load<GameObject>(_showOldName), _aimTransform);
         _aimCanvas.name = _showOldName;
 
-        var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
-        ControllerTopNav.SetXType(_cb.GetXType());
+        var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
+        ControllerTopNav.SetXType(_aimPage.GetXType());
 
-        _aimBackImage.color = _cb.GetBaseColor();
+        _aimBackImage.color = _aimPage.GetBaseColor();
 
         var _aimRectTransform = _aimCanvas.GetComponent<RectTransform>();
         // Pushed pages sit between the top nav and the navigation bar, since the bottom nav is
@@ -456,14 +456,14 @@ public class ControllerMain : MonoBehaviourEx
         _aimRectTransform.offsetMax = new Vector2(0, -ControllerTopNav.GetTagHeight());
 
         //开始淡入
-		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, new System.Action(m_instance.ClearBeforeCanvas)));
+		m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, m_instance.ClearBeforeCanvas));
         
         if (null != __onCanvasAction)
         {
-            __onCanvasAction(_cb);
+            __onCanvasAction(_aimPage);
         }
 
-        _cb.SetInitFunc(__onCanvasAction);
+        _aimPage.SetInitFunc(__onCanvasAction);
     }
 
     public static void PopCanvas()
@@ -557,8 +557,8 @@ public class ControllerMain : MonoBehaviourEx
             var _aimCanvas = Object.Instantiate(Resources.Load<GameObject>(_aim.name), _aimTransform);
             _aimCanvas.name = _aim.name;
 
-            var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
-            ControllerTopNav.SetXType(_cb.GetXType());
+            var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
+            ControllerTopNav.SetXType(_aimPage.GetXType());
 
             // The backdrop color comes from the page instance being replaced, not the new one.
             _aimBackImage.color = _monoBehaviourEx.GetBaseColor();
@@ -583,10 +583,10 @@ public class ControllerMain : MonoBehaviourEx
 
             if (null != _initFunc)
             {
-                _initFunc(_cb);
+                _initFunc(_aimPage);
             }
 
-            _cb.SetInitFunc(_initFunc);
+            _aimPage.SetInitFunc(_initFunc);
         }
     }
 
@@ -663,24 +663,24 @@ public class ControllerMain : MonoBehaviourEx
             var _aimCanvas = Object.Instantiate(Resources.Load<GameObject>(__profab), _aimTransform);
             _aimCanvas.name = __profab;
 
-            var _cb = _aimCanvas.GetComponent<MonoBehaviourEx>();
-            ControllerTopNav.SetXType(_cb.GetXType());
+            var _aimPage = _aimCanvas.GetComponent<MonoBehaviourEx>();
+            ControllerTopNav.SetXType(_aimPage.GetXType());
 
-            _aimBackImage.color = _cb.GetBaseColor();
+            _aimBackImage.color = _aimPage.GetBaseColor();
 
             var _aimRectTransform = _aimCanvas.GetComponent<RectTransform>();
             _aimRectTransform.offsetMin = new Vector2(0, ControllerBottomNav.GetTagHeight());
             _aimRectTransform.offsetMax = new Vector2(0, -ControllerTopNav.GetTagHeight());
 
             //开始淡入
-            m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, new System.Action(m_instance.ClearBeforeCanvas)));
+            m_instance.m_fateAmi = m_instance.StartCoroutine(m_instance.FateIn(_aimCanvasGroup, _aimRectTransform, m_instance.ClearBeforeCanvas));
             
             if (null != __onCanvasAction)
             {
-                __onCanvasAction(_cb);
+                __onCanvasAction(_aimPage);
             }
 
-            _cb.SetInitFunc(__onCanvasAction);
+            _aimPage.SetInitFunc(__onCanvasAction);
         }
     }
 
@@ -691,7 +691,7 @@ public class ControllerMain : MonoBehaviourEx
         for (int i = m_instance.m_targetCanvas.childCount - 1; i >= 0; --i)
         {
             // Reads each wrapper's first child, so the list runs from the top of the stack down.
-            var _iBase = m_instance.m_targetCanvas.GetChild(i).gameObject.transform.GetChild(0).GetComponent<T>();
+            var _iBase = m_instance.m_targetCanvas.GetChild(i).GetChild(0).GetComponent<T>();
             if (null != _iBase)
             {
                 _result.Add(_iBase);

@@ -114,20 +114,17 @@ public class ControllerTopNav : MonoBehaviour
         m_type.typeList = new Stack<Transition>();
 
         // buffer and clear are inactive, so menus parked there are hidden but kept.
-        var tagA = new GameObject();
-        m_menu.buffer = tagA.AddComponent<RectTransform>();
+        m_menu.buffer = new GameObject().AddComponent<RectTransform>();
         m_menu.buffer.gameObject.SetActive(false);
         m_menu.buffer.SetParent(m_menu.target, false);
 
-        var tagB = new GameObject();
-        m_menu.clear = tagB.AddComponent<RectTransform>();
+        m_menu.clear = new GameObject().AddComponent<RectTransform>();
         m_menu.clear.gameObject.SetActive(false);
         m_menu.clear.SetParent(m_menu.target, false);
 
 
         // cell stays active and fills the menu target, so whatever sits in it is shown.
-        var tagC = new GameObject();
-        m_menu.cell = tagC.AddComponent<RectTransform>();
+        m_menu.cell = new GameObject().AddComponent<RectTransform>();
         m_menu.cell.SetParent(m_menu.target, false);
         m_menu.cell.anchorMin = new Vector2(0,0);
         m_menu.cell.anchorMax = new Vector2(1,1);
@@ -139,10 +136,7 @@ public class ControllerTopNav : MonoBehaviour
     }
 
     public static void SetTitle(string __title){
-        var title = Tools.FixString(__title, 10);
-
-
-        m_instance.m_title.value.text = title;
+        m_instance.m_title.value.text = Tools.FixString(__title, 10);
     }
 
     public static void Show(){
@@ -194,7 +188,7 @@ public class ControllerTopNav : MonoBehaviour
     }
 
     public static Color GetBarColor(){
-        return m_instance.m_type.canvas.GetComponent<Image>().color;
+        return m_instance.m_type.canvas.color;
     }
 
     public static void SetPaddingTop(float __padding){
@@ -225,20 +219,20 @@ public class ControllerTopNav : MonoBehaviour
     /// modes hide the background and count only the inset.
     /// </summary>
     public static float GetTagHeight(){
-        var T = m_instance.GetComponent<RectTransform>();
-        var O = m_instance.m_padding.GetComponent<RectTransform>();
+        var rect = m_instance.GetComponent<RectTransform>();
+        var rectPadding = m_instance.m_padding.GetComponent<RectTransform>();
 
         switch(m_instance.m_type.type){
             case Transition.Normal:
-                return (m_instance.gameObject.activeSelf ? T.rect.height : 0) + O.rect.height;
+                return (m_instance.gameObject.activeSelf ? rect.rect.height : 0) + rectPadding.rect.height;
             case Transition.NoBarLight:
-                return O.rect.height;
+                return rectPadding.rect.height;
             case Transition.NoBarDark:
-                return O.rect.height;
+                return rectPadding.rect.height;
             case Transition.Hide:
-                return O.rect.height;
+                return rectPadding.rect.height;
             default:
-                return (m_instance.gameObject.activeSelf ? T.rect.height : 0) + O.rect.height;
+                return (m_instance.gameObject.activeSelf ? rect.rect.height : 0) + rectPadding.rect.height;
         }
     }
 
