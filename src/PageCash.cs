@@ -268,7 +268,7 @@ public class PageCash : MonoBehaviourEx
             var req = JsonDataBuilder.DynGetCashSetNoteAdd(
                             __target.ID == "1" ? "1" : "2", 
                             _cost);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisCashSetNoteAddData(__json[0]);
             }, PostType.Comd);
 

@@ -163,7 +163,7 @@ public class PageCashJoin : MonoBehaviourEx
         ControllerMessageBar.Show("是否确定提现" + __cost + "元？", ()=>{
             var req = JsonDataBuilder.DynGetCashJoinNoteAdd(
                             "1", __cost);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisCashJoinNoteAddData(__json[0]);
             }, PostType.Comd);
 

@@ -18,7 +18,7 @@ public class PageCashJoinLook : MonoBehaviourEx
             var req = JsonDataBuilder.DynGetCashJoinNoteList(
                 m_xPageHelper
             );
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisCashJoinNoteListData(__json[0]);
             });
         }, false, false);

@@ -18,7 +18,7 @@ public class PageCashLook : MonoBehaviourEx
             var req = JsonDataBuilder.DynGetCashSetNoteList(
                 m_xPageHelper
             );
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisCashSetNoteListData(__json[0]);
             });
         }, false, false);

@@ -50,7 +50,7 @@ public class PageCheckPhone : MonoBehaviourEx
             }
 
             var req = JsonDataBuilder.DynGetDataSendCode(_phone);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisSendCodeData(__json[0]);
             }, PostType.Comd);
         });
@@ -69,7 +69,7 @@ public class PageCheckPhone : MonoBehaviourEx
             }
             
             var req = JsonDataBuilder.DynGetDataEditMyPhone(_phone, _code);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisEditMyPhoneData(__json[0]);
             }, PostType.Comd);
         });

@@ -35,7 +35,7 @@ public class PageExamSenderAdd : MonoBehaviourEx
             }
 
             var req = JsonDataBuilder.DynGetExamSenderAdd(_title, _right, _wrong);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisExamSenderAddData(__json[0]);
             }, PostType.Comd);
         });

@@ -18,7 +18,7 @@ public class PageGoldLook : MonoBehaviourEx
             var req = JsonDataBuilder.DynGetGoldLookNoteList(
                 m_xPageHelper
             );
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisGoldLookNoteListData(__json[0]);
             });
         }, false, false);

@@ -42,7 +42,7 @@ public class PageKefu : MonoBehaviourEx
             }
 
             var req = JsonDataBuilder.DynGetAskMeNoteAdd(_linkman, _phone, _wechat, _dowhat);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisAskMeNoteAddData(__json[0]);
             }, PostType.Comd);
         });
