@@ -32,7 +32,7 @@ public class PageCashJoinLook : MonoBehaviourEx
 
     void Awake()
     {
-        m_xPageHelper = new XPageHelper(50, 0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetCashJoinNoteListBaseCount, 0);
     }
 
     /// ///////////////////////////////////////////////////////////////////////

@@ -32,7 +32,7 @@ public class PageCashLook : MonoBehaviourEx
 
     void Awake()
     {
-        m_xPageHelper = new XPageHelper(50, 0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetCashSetNoteListBaseCount, 0);
     }
 
     /// ///////////////////////////////////////////////////////////////////////

@@ -46,7 +46,7 @@ public class PageExamSender : MonoBehaviourEx
     }
     void Awake()
     {
-        m_xPageHelper = new XPageHelper(15, 0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetMineExamSenderListBaseCount, 0);
     }
     /// <summary>
     /// Return handler for the pushed canvas; it only waits for one frame end.

@@ -32,7 +32,7 @@ public class PageGoldLook : MonoBehaviourEx
 
     void Awake()
     {
-        m_xPageHelper = new XPageHelper(30, 0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetGoldLookNoteListBaseCount, 0);
     }
 
     /// ///////////////////////////////////////////////////////////////////////

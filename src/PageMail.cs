@@ -41,7 +41,7 @@ public class PageMail : MonoBehaviourEx {
 	}
 
 	void Awake(){
-		m_xPageHelper = new XPageHelper(15);
+		m_xPageHelper = new XPageHelper(JsonDataBuilder.GetSysLetterListBaseCount);
 	}
 
 	IEnumerator WairForJsonMul(Action __cb){

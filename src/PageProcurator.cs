@@ -87,7 +87,7 @@ public class PageProcurator : MonoBehaviourEx,PageMineSetting.IPageMineSetting
     void Awake()
     {
         // Created in Awake so it exists before Start registers the scroll callback that reads it.
-        m_xPageHelper = new XPageHelper(15,0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetMineChildrenListBaseCount,0);
     }
 
 

@@ -69,7 +69,7 @@ public class PageTaskList : MonoBehaviourEx
     {
         m_updateHelper = new UpdateHelper();
 
-        m_xPageHelper = new XPageHelper(12, 0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetTaskListBaseCount, 0);
     }
 
     IEnumerator WairForJsonMul(Action __cb)
