@@ -480,27 +480,27 @@ public class PageExam : MonoBehaviourEx
         var comb = Mathf.Min(int.Parse(retData.Get<string>("exam_comb")), int.Parse(examData.Get<string>(3)));
 
         // 计算当前bounty
-        int recb = 0;
-        int cubsb = 0;
+        int tierSum = 0;
+        int tierSize = 0;
         // Field 5 lists tier sizes separated by '|'. Each running total the question number
         // reaches multiplies expBounty by expBountyX once. E.g. '10|20' at question 55: totals 10
         // and 30 are both reached, giving X², and the tail below adds (55-30)/20 = 1 more, giving
         // X³.
-        foreach (var itme in examData.Get<string>(5).Split('|')) {
-            // A non-numeric entry is skipped, but TryParse sets cubsb to 0; if that entry is last,
+        foreach (var tier in examData.Get<string>(5).Split('|')) {
+            // A non-numeric entry is skipped, but TryParse sets tierSize to 0; if that entry is last,
             // the tail step does not run.
-            if (int.TryParse(itme, out cubsb)) {
-                recb += cubsb;
-                if (examCount < recb) {
+            if (int.TryParse(tier, out tierSize)) {
+                tierSum += tierSize;
+                if (examCount < tierSum) {
                     break;
                 } else {
                     expBounty *= expBountyX;
                 }
             }
         }
-        if (cubsb > 0 && examCount > recb) {
+        if (tierSize > 0 && examCount > tierSum) {
             // Integer division happens before the float cast, so only whole extra tiers count.
-            expBounty *= Mathf.Pow(expBountyX, (float)((examCount - recb) / cubsb));
+            expBounty *= Mathf.Pow(expBountyX, (float)((examCount - tierSum) / tierSize));
         }
         // Floor keeps the reward at or above 0.001.
         expBounty = Mathf.Max(0.001f, expBounty);
