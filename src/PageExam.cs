@@ -378,9 +378,9 @@ public class PageExam : MonoBehaviourEx
                         AndroidJavaObject _unityActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                         // Android UI work must run on the UI thread, hence runOnUiThread.
                         _unityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() => {
-                            using (AndroidJavaClass cls_token = new AndroidJavaClass(ConfigMain.GetPacketName("opensomehot", "HotTask")))
+                            using (AndroidJavaClass cls_hotTask = new AndroidJavaClass(ConfigMain.GetPacketName("opensomehot", "HotTask")))
                             {
-                                cls_token.CallStatic("OpenWeb", _unityActivity, ConfigMain.GetWebRoot() + ConfigMain.GetModName() + ".php?autoPageInJump=download");
+                                cls_hotTask.CallStatic("OpenWeb", _unityActivity, ConfigMain.GetWebRoot() + ConfigMain.GetModName() + ".php?autoPageInJump=download");
                             }
                         }));
                     }
@@ -570,14 +570,14 @@ public class PageExam : MonoBehaviourEx
                 System.DateTime time1 = new System.DateTime(1970, 1, 1, 8, 0, 0);
                 System.DateTime time2 = System.DateTime.Now;
                 int sec = System.Convert.ToInt32((time2 - time1).TotalSeconds);
-                var examByte = tmpStr.Split(',');
-                if (examByte.Length == 2) {
+                var examRecord = tmpStr.Split(',');
+                if (examRecord.Length == 2) {
                     // 'Y' maps to type 2 (win); anything else maps to 1 (lose).
-                    var s = (examByte[0] == "Y" ? 2 : 1);
+                    var s = (examRecord[0] == "Y" ? 2 : 1);
                     // Remaining wait is 3 s after a correct answer and 86400 s after a wrong one.
                     // E.g. 'N' saved 600 s ago leaves 85800; a ',0' record is long expired, so
                     // nothing is restored.
-                    m_exam.time = ((s == 1) ? 86400 : 3) - (sec - int.Parse(examByte[1]));
+                    m_exam.time = ((s == 1) ? 86400 : 3) - (sec - int.Parse(examRecord[1]));
                     if (m_exam.time > 0) {
                         m_exam.type = s;
                         if (m_exam.type == 1) {
