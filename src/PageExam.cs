@@ -253,8 +253,7 @@ public class PageExam : MonoBehaviourEx
     }
     void AddExoptionListItem(string __id, string __title, bool __tick)
     {
-        var contents = m_exam.list;
-        var contentsRect = contents.GetComponent<RectTransform>();
+        var contentsRect = m_exam.list.GetComponent<RectTransform>();
         var go = Instantiate(Resources.Load<GameObject>("Items/ExamList"), contentsRect);
         var itemScript = go.GetComponent<ItemExamList>();
         itemScript.ID = __id;

@@ -57,8 +57,7 @@ public class PageExamSender : MonoBehaviourEx
     }
     void AddKeyListItem(string __id, string __title, bool __isVerify, bool __isUp, int __failCount, float __failReward)
     {
-        var contents = m_keyList;
-        var contentsRect = contents.GetComponent<RectTransform>();
+        var contentsRect = m_keyList.GetComponent<RectTransform>();
         var go = Instantiate(Resources.Load<GameObject>("Items/ExamSenderList"), contentsRect);
         var itemScript = go.GetComponent<ItemExamSenderList>();
         itemScript.ID = __id;
