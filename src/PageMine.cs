@@ -414,8 +414,7 @@ public class PageMine : MonoBehaviourEx,
 		m_money.text.text="我的邀请币："+m_money.value;
 	}
 	void SetName(string __name){
-		string _name=__name;
-		_name=Tools.FixString(_name,16);
+		string _name=Tools.FixString(__name,16);
 		m_name.text = "<b>" + _name + "</b> <size=40>ID:" + Tools.GetDexTo36Dex(int.Parse(ControllerMain.GetMyGuidID())).PadLeft(6, '0') + "</size>";
 	}
 

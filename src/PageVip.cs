@@ -190,9 +190,7 @@ public class PageVip : MonoBehaviourEx
     {
         if (__json == null) { return; }
 
-        string text = __json.Get<string>("text");
-
-        DecodeJson body = DecodeJson.Begin(text);
+        DecodeJson body = DecodeJson.Begin(__json.Get<string>("text"));
 
         SetDetail(
             float.Parse(body.Get<string>(0)),
