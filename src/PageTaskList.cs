@@ -40,9 +40,9 @@ public class PageTaskList : MonoBehaviourEx
                     {
                         JsonDataBuilder.CleanBuffer(JsonDataBuilder.LazyType.GetMineAdmin, JsonDataBuilder.CleanType.Max);
 
-                        JsonData data3 = JsonDataBuilder.DynGetDataSendHongbao();
+                        JsonData data = JsonDataBuilder.DynGetDataSendHongbao();
 
-                        Post(new JsonDataBuilder.LazyType[] { JsonDataBuilder.LazyType.Dyn, JsonDataBuilder.LazyType.GetMineAdmin }, new JsonData[] { data3 }, (__json) =>
+                        Post(new JsonDataBuilder.LazyType[] { JsonDataBuilder.LazyType.Dyn, JsonDataBuilder.LazyType.GetMineAdmin }, new JsonData[] { data }, (__json) =>
                         {
                             AnalysisMineReloadData(__json[1]);
                         }, PostType.Comd);

@@ -42,9 +42,9 @@ public class PageVip : MonoBehaviourEx
                     {
                         JsonDataBuilder.CleanBuffer(JsonDataBuilder.LazyType.GetMineAdmin, JsonDataBuilder.CleanType.Max);
 
-                        JsonData data3 = JsonDataBuilder.DynGetDataSendHongbao();
+                        JsonData data = JsonDataBuilder.DynGetDataSendHongbao();
 
-                        Post(new JsonDataBuilder.LazyType[] { JsonDataBuilder.LazyType.Dyn, JsonDataBuilder.LazyType.GetMineAdmin }, new JsonData[] { data3 }, (__json) =>
+                        Post(new JsonDataBuilder.LazyType[] { JsonDataBuilder.LazyType.Dyn, JsonDataBuilder.LazyType.GetMineAdmin }, new JsonData[] { data }, (__json) =>
                         {
                             AnalysisMineReloadData(__json[1]);
                         }, PostType.Comd);
@@ -65,9 +65,9 @@ public class PageVip : MonoBehaviourEx
             }
             else
             {
-                JsonData data3 = JsonDataBuilder.DynGetVipNoteAdd();
+                JsonData data = JsonDataBuilder.DynGetVipNoteAdd();
 
-                Post(new JsonDataBuilder.LazyType[] { JsonDataBuilder.LazyType.Dyn }, new JsonData[] { data3 }, (__json) =>
+                Post(new JsonDataBuilder.LazyType[] { JsonDataBuilder.LazyType.Dyn }, new JsonData[] { data }, (__json) =>
                 {
                     AnalysisVipNoteAddData(__json[0]);
                 }, PostType.Comd);
