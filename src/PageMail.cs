@@ -97,10 +97,10 @@ public class PageMail : MonoBehaviourEx {
 	}
 
 	void AnalysisSysLetterListDataA(DecodeJson __json,bool __first=false){
-		DecodeJson _jsonMul1s0=m_jsonMul.mine.Get<DecodeJson>("list").Get<DecodeJson>(0);
+		DecodeJson _mineItem=m_jsonMul.mine.Get<DecodeJson>("list").Get<DecodeJson>(0);
 		DecodeJson _jsons=__json.Get<DecodeJson>("list");
 		int _jsonCount=_jsons.GetCount();
-		string _sid=_jsonMul1s0.Get<string>("read_sysletter_id");
+		string _sid=_mineItem.Get<string>("read_sysletter_id");
 		if(__first){
 			CleanMailList();
 			m_xPageHelper.Reset();

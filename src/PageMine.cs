@@ -369,10 +369,10 @@ public class PageMine : MonoBehaviourEx,
 			return;
 		}
 		DecodeJson _jsons=__json.Get<DecodeJson>("list");
-		DecodeJson _jsonMul1s0=m_jsonMul.mine.Get<DecodeJson>("list").Get<DecodeJson>(0);
+		DecodeJson _mineItem=m_jsonMul.mine.Get<DecodeJson>("list").Get<DecodeJson>(0);
 		CleanTaskList();
 		int _jsonCount=_jsons.GetCount();
-		List<string> _done_task_ids=new List<string>(_jsonMul1s0.Get<string>("done_task_ids").Split('|'));
+		List<string> _done_task_ids=new List<string>(_mineItem.Get<string>("done_task_ids").Split('|'));
 		for(int i=0;i<_jsonCount;i++){
 			DecodeJson _json=_jsons.Get<DecodeJson>(i);
 			string _json_id=_json.Get<string>("id");
