@@ -157,7 +157,7 @@ public class PageMineSetting : MonoBehaviourEx, PageCheckPhone.IPageCheckPhone
 
   private void AnalysisMineData(DecodeJson __json){
     if(__json != null){
-      DecodeJson __list = __json.Get<DecodeJson>("list").Get<DecodeJson>(0).Get<DecodeJson>("_g");
+      DecodeJson __account = __json.Get<DecodeJson>("list").Get<DecodeJson>(0).Get<DecodeJson>("_g");
 
       // Destroy is deferred to the end of the frame, so childCount stays fixed and every old item
       // goes.
@@ -165,9 +165,9 @@ public class PageMineSetting : MonoBehaviourEx, PageCheckPhone.IPageCheckPhone
         Destroy(m_loginList.transform.GetChild(i).gameObject);
       }
 
-      m_loginType = __list.Get<string>("type");
-      m_weixinAppId = __list.Get<string>("wx_appid");
-      m_myPhone = __list.Get<string>("my_phone");
+      m_loginType = __account.Get<string>("type");
+      m_weixinAppId = __account.Get<string>("wx_appid");
+      m_myPhone = __account.Get<string>("my_phone");
 
       // A non-empty app id means WeChat is bound: coloured and not clickable; otherwise gray, and
       // tapping starts binding.

@@ -158,12 +158,12 @@ public class PageProcurator : MonoBehaviourEx,PageMineSetting.IPageMineSetting
       return;
     }
 
-    DecodeJson __list = __json.Get<DecodeJson>("list").Get<DecodeJson>(0);
+    DecodeJson __mine = __json.Get<DecodeJson>("list").Get<DecodeJson>(0);
 
-    m_loginType = __list.Get<DecodeJson>("_g").Get<string>("type");
+    m_loginType = __mine.Get<DecodeJson>("_g").Get<string>("type");
 
     // Only "N" shows the purchase panel; any other value is treated as a partner.
-    if(__list.Get<string>("is_procurator") == "N"){
+    if(__mine.Get<string>("is_procurator") == "N"){
         LoadChongzhi();
     }else{
       LoadChildren();
@@ -175,8 +175,8 @@ public class PageProcurator : MonoBehaviourEx,PageMineSetting.IPageMineSetting
       return;
     }
 
-    DecodeJson __list = __json.Get<DecodeJson>("list").Get<DecodeJson>(0);
-    m_submit.text.text = __list.Get<string>("cost") + "元成为永久城市合伙人";
+    DecodeJson __item = __json.Get<DecodeJson>("list").Get<DecodeJson>(0);
+    m_submit.text.text = __item.Get<string>("cost") + "元成为永久城市合伙人";
   }
 
   private void AnalysisChongzhiNoteAddData(DecodeJson __json){
