@@ -169,28 +169,28 @@ public class PageCheckPhone : MonoBehaviourEx
         }
 
         System.DateTime sendTime = Tools.TimeStringToDay(__timeStampStr);
-        int timee = 0;
+        int waitSec = 0;
         switch (__count)
         {
             case 0:
-                timee = 0;
+                waitSec = 0;
                 break;
             case 1:
-                timee = 60;
+                waitSec = 60;
                 break;
             case 2:
-                timee = 300;
+                waitSec = 300;
                 break;
             case 3:
-                timee = 600;
+                waitSec = 600;
                 break;
             case 4:
-                timee = 1800;
+                waitSec = 1800;
                 break;
             default:
-                timee = 3600;
+                waitSec = 3600;
                 break;
         }
-        m_sendCodeEn = (System.DateTime.Now - sendTime).TotalSeconds > timee;
+        m_sendCodeEn = (System.DateTime.Now - sendTime).TotalSeconds > waitSec;
     }
 }
