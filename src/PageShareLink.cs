@@ -39,14 +39,14 @@ public class PageShareLink : MonoBehaviourEx {
             // Buttons and overlays are hidden for the capture and restored right after, so the
             // image holds only the poster.
             SetOtherBox(false);
-            Texture2D __tpl = Tools.RenderToTexture(1.0f);
+            Texture2D __capture = Tools.RenderToTexture(1.0f);
             SetOtherBox(true);
 
-            Tools.SaveImage(Tools.ScaleTexture(__tpl,1000,0,Tools.RectToScreenRect(m_canvas)),
+            Tools.SaveImage(Tools.ScaleTexture(__capture,1000,0,Tools.RectToScreenRect(m_canvas)),
             delegate(string __url){
                 ControllerToast.Show("图片已保存", 1.5f, null);
             },"jpg");
-            Destroy(__tpl);
+            Destroy(__capture);
         });
 
         m_submit.share.onClick.AddListener(delegate(){
@@ -59,21 +59,21 @@ public class PageShareLink : MonoBehaviourEx {
                 FrontShareBox __fshareBox = __obj.GetComponent<FrontShareBox>();
                 __fshareBox.SetWeixinCirAction(delegate(){
                     SetOtherBox(false);
-                    Texture2D __tpl = Tools.RenderToTexture(1.0f);
+                    Texture2D __capture = Tools.RenderToTexture(1.0f);
                     SetOtherBox(true);
 
                     // First argument is 1 for the circle action, 0 for the friend action below.
-                    WeixinShareImage(1,"",__tpl.EncodeToJPG(),Resources.Load<Texture2D>("Image/" + ConfigMain.GetWebNo()));
-                    Destroy(__tpl);
+                    WeixinShareImage(1,"",__capture.EncodeToJPG(),Resources.Load<Texture2D>("Image/" + ConfigMain.GetWebNo()));
+                    Destroy(__capture);
                 });
 
                 __fshareBox.SetWeixinFriAction(delegate(){
                     SetOtherBox(false);
-                    Texture2D __tpl = Tools.RenderToTexture(1.0f);
+                    Texture2D __capture = Tools.RenderToTexture(1.0f);
                     SetOtherBox(true);
 
-                    WeixinShareImage(0,"",__tpl.EncodeToJPG(),Resources.Load<Texture2D>("Image/" + ConfigMain.GetWebNo()));
-                    Destroy(__tpl);
+                    WeixinShareImage(0,"",__capture.EncodeToJPG(),Resources.Load<Texture2D>("Image/" + ConfigMain.GetWebNo()));
+                    Destroy(__capture);
                 });
             },null,true,0.3f);  
             
