@@ -47,10 +47,10 @@ public class PageChildren : MonoBehaviourEx
 			ControllerFrontBar.Show("ShareArrayBox", 0.0f, delegate(GameObject __obj){
 				FrontShareArrayBox boxScript = __obj.GetComponent<FrontShareArrayBox>();
 				FrontShareArrayBox.DatStr[] dats = new FrontShareArrayBox.DatStr[m_shareLink.item.Length];
-				for(System.Int32 i=0; i<m_shareLink.item.Length; i++){
-					dats[i].id = m_shareLink.item[i].Get<System.String>("id");
-					dats[i].title = m_shareLink.item[i].Get<System.String>("title");
-					dats[i].detail = m_shareLink.item[i].Get<System.String>("detail");
+				for(int i=0; i<m_shareLink.item.Length; i++){
+					dats[i].id = m_shareLink.item[i].Get<string>("id");
+					dats[i].title = m_shareLink.item[i].Get<string>("title");
+					dats[i].detail = m_shareLink.item[i].Get<string>("detail");
 				}
 				boxScript.SetImageIds(dats);
 				boxScript.SetImageAction(delegate(ItemShareArrayBoxList __imageItem){
@@ -133,7 +133,7 @@ public class PageChildren : MonoBehaviourEx
         // Hides the banner so it does not stay on screen after the page is gone.
         m_bannerAd.callback?.TryHide();
     }
-    private IEnumerator LoadBannerAd(System.Boolean __first = false)
+    private IEnumerator LoadBannerAd(bool __first = false)
     {
         if(!__first)
         {
@@ -148,7 +148,7 @@ public class PageChildren : MonoBehaviourEx
             // Offset is -(tag height + 192) scaled from canvas to screen pixels, truncated, then 1
             // subtracted. Tag height 100, screen 1920, scaler 1280 gives -(292 × 1.5) = -438, so
             // -439.
-            m_bannerAd.callback.TryShow((System.Int32)(-1.0f * (ControllerNavagationBar.GetTagHeight()+192.0f)*Screen.height/ControllerMain.GetScalerHeight())-1, 0, 1, null);
+            m_bannerAd.callback.TryShow((int)(-1.0f * (ControllerNavagationBar.GetTagHeight()+192.0f)*Screen.height/ControllerMain.GetScalerHeight())-1, 0, 1, null);
             m_bannerAd.isShow = true;
             // Reset to transparent so the first frame with an overlay differs and Update sends a
             // Mark.
@@ -168,10 +168,10 @@ public class PageChildren : MonoBehaviourEx
         {
             return;
         }
-        DecodeJson decode = DecodeJson.Begin(__json.Get<System.String>("text"));
+        DecodeJson decode = DecodeJson.Begin(__json.Get<string>("text"));
         // The "text" field is itself JSON. Positions 0 to 4 feed SetDetail in order; Parse throws
         // if a value is missing or not numeric.
-        SetDetail(System.Int32.Parse(decode.Get<System.String>(0)), System.Single.Parse(decode.Get<System.String>(1)), System.Single.Parse(decode.Get<System.String>(2)), System.Single.Parse(decode.Get<System.String>(3)), System.Single.Parse(decode.Get<System.String>(4)));
+        SetDetail(int.Parse(decode.Get<string>(0)), float.Parse(decode.Get<string>(1)), float.Parse(decode.Get<string>(2)), float.Parse(decode.Get<string>(3)), float.Parse(decode.Get<string>(4)));
     }
 
     private void AnalysisMineChildrenData(DecodeJson __json)
@@ -182,7 +182,7 @@ public class PageChildren : MonoBehaviourEx
         }
         // Only the first list entry is read; a missing _sum_id shows as 0 invitees.
         DecodeJson rootItem0 = __json.Get<DecodeJson>("list").Get<DecodeJson>(0);
-        SetMessage(rootItem0.Get<System.String>("_sum_id"));
+        SetMessage(rootItem0.Get<string>("_sum_id"));
     }
     private void AnalysisShareListPicData(DecodeJson __json)
     {
@@ -191,10 +191,10 @@ public class PageChildren : MonoBehaviourEx
             return;
         }
 		DecodeJson rootList = __json.Get<DecodeJson>("list");
-		System.Int32 listLength = rootList.GetCount();
+		int listLength = rootList.GetCount();
 		m_sharePic.item = new DecodeJson[rootList.GetCount()];
 		m_sharePic.init = true;
-		for(System.Int32 index=0; index<listLength; index++)
+		for(int index=0; index<listLength; index++)
 		{
 			m_sharePic.item[index] = rootList.Get<DecodeJson>(index);
 		}
@@ -206,10 +206,10 @@ public class PageChildren : MonoBehaviourEx
             return;
         }
 		DecodeJson rootList = __json.Get<DecodeJson>("list");
-		System.Int32 listLength = rootList.GetCount();
+		int listLength = rootList.GetCount();
 		m_shareLink.item = new DecodeJson[rootList.GetCount()];
 		m_shareLink.init = true;
-		for(System.Int32 index=0; index<listLength; index++)
+		for(int index=0; index<listLength; index++)
 		{
 			m_shareLink.item[index] = rootList.Get<DecodeJson>(index);
 		}
@@ -222,7 +222,7 @@ public class PageChildren : MonoBehaviourEx
         }
         DecodeJson rootItem0 = __json.Get<DecodeJson>("list").Get<DecodeJson>(0);
         ControllerFrontBar.Hide();
-        ControllerToast.Show("恭喜获得"+Tools.FixNumber(System.Single.Parse(rootItem0.Get<System.String>("hongbao_money")), 3)+"金币", 1.5f);
+        ControllerToast.Show("恭喜获得"+Tools.FixNumber(float.Parse(rootItem0.Get<string>("hongbao_money")), 3)+"金币", 1.5f);
         // Gold record list cache is cleared because the reward changes it.
         JsonDataBuilder.CleanBuffer(JsonDataBuilder.LazyType.GetGoldLookNoteListBase, JsonDataBuilder.CleanType.Max);
         ReloadMine();
@@ -235,8 +235,8 @@ public class PageChildren : MonoBehaviourEx
             return;
         }
         DecodeJson rootItem0 = __json.Get<DecodeJson>("list").Get<DecodeJson>(0);
-        m_gold.text = "我的金币："+Tools.FixNumber(System.Single.Parse(rootItem0.Get<System.String>("money")), 3);
-        m_childrenGold.text = Tools.FixNumber(System.Single.Parse(rootItem0.Get<System.String>("children_money_join")), 3)+"邀请币";
+        m_gold.text = "我的金币："+Tools.FixNumber(float.Parse(rootItem0.Get<string>("money")), 3);
+        m_childrenGold.text = Tools.FixNumber(float.Parse(rootItem0.Get<string>("children_money_join")), 3)+"邀请币";
     }
     private void ReloadMine()
     {
@@ -256,7 +256,7 @@ public class PageChildren : MonoBehaviourEx
             AnalysisMineData(__json[4]);
         }, PostType.Base);
     }
-    private void SetDetail(System.Int32 __ray1, System.Single __ray2, System.Single __ray3, System.Single __ray4, System.Single __ray5)
+    private void SetDetail(int __ray1, float __ray2, float __ray3, float __ray4, float __ray5)
     {
         // __ray2 is a ratio shown as a percent: 0.05 becomes 5%.
         m_detail.text = "1、每邀请"+__ray1+"名好友进入平台，并至少答对1题，每题收入提升"+ Tools.FixNumber(__ray2, 3) * 100 +"%金币。<size=20>\n\n</size>2、您每邀请1名好友进入平台，并至少答对20题，您可获得"+__ray3+"邀请币奖励。好友每邀请1名好友进入平台，并至少答对20题，您又可获得"+__ray4+"邀请币奖励。好友邀请的好友每邀请1名好友进入平台，并至少答对20题，您还可获得"+ __ray5 + "邀请币奖励。";
@@ -264,11 +264,11 @@ public class PageChildren : MonoBehaviourEx
 	/// <summary>
 	/// Returns the first item whose id matches, or null when none does.
 	/// </summary>
-	private DecodeJson GetPicItem(System.String __id)
+	private DecodeJson GetPicItem(string __id)
 	{
-		for(System.Int32 i=0; i<m_sharePic.item.Length; i++)
+		for(int i=0; i<m_sharePic.item.Length; i++)
 		{
-			if(m_sharePic.item[i].Get<System.String>("id") == __id)
+			if(m_sharePic.item[i].Get<string>("id") == __id)
 			{
 				return m_sharePic.item[i];
 			}
@@ -279,11 +279,11 @@ public class PageChildren : MonoBehaviourEx
 	/// <summary>
 	/// Same lookup over the link list; null when no id matches.
 	/// </summary>
-	private DecodeJson GetLinkItem(System.String __id)
+	private DecodeJson GetLinkItem(string __id)
 	{
-        for(System.Int32 i=0; i<m_shareLink.item.Length; i++)
+        for(int i=0; i<m_shareLink.item.Length; i++)
         {
-            if(m_shareLink.item[i].Get<System.String>("id") == __id)
+            if(m_shareLink.item[i].Get<string>("id") == __id)
             {
                 return m_shareLink.item[i];
             }
@@ -291,7 +291,7 @@ public class PageChildren : MonoBehaviourEx
         return null;
 	}
 	
-	private void OpenShare(System.String __id, System.String __title, System.String __detail, Texture2D __icon)
+	private void OpenShare(string __id, string __title, string __detail, Texture2D __icon)
 	{
         ControllerFrontBar.Show("ShareBox", 0.0f, delegate(GameObject __obj){
             FrontShareBox boxScript = __obj.GetComponent<FrontShareBox>();
@@ -308,7 +308,7 @@ public class PageChildren : MonoBehaviourEx
         }, null, true);
 	}
 	
-    private void SetMessage(System.String __count)
+    private void SetMessage(string __count)
     {
         m_childrenCount.text = (__count==null?"0":__count)+"人";
     }
