@@ -18,7 +18,7 @@ public class PageCashJoinLook : MonoBehaviourEx
             var req = JsonDataBuilder.DynGetCashJoinNoteList(
                 m_xPageHelper
             );
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisCashJoinNoteListData(__json[0]);
             });
         }, false, false);
@@ -32,7 +32,7 @@ public class PageCashJoinLook : MonoBehaviourEx
 
     void Awake()
     {
-        m_xPageHelper = new XPageHelper(50, 0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetCashJoinNoteListBaseCount, 0);
     }
 
     /// ///////////////////////////////////////////////////////////////////////

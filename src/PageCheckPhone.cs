@@ -50,7 +50,7 @@ public class PageCheckPhone : MonoBehaviourEx
             }
 
             var req = JsonDataBuilder.DynGetDataSendCode(_phone);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisSendCodeData(__json[0]);
             }, PostType.Comd);
         });
@@ -69,7 +69,7 @@ public class PageCheckPhone : MonoBehaviourEx
             }
             
             var req = JsonDataBuilder.DynGetDataEditMyPhone(_phone, _code);
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisEditMyPhoneData(__json[0]);
             }, PostType.Comd);
         });
@@ -169,28 +169,28 @@ public class PageCheckPhone : MonoBehaviourEx
         }
 
         System.DateTime sendTime = Tools.TimeStringToDay(__timeStampStr);
-        int timee = 0;
+        int waitSec = 0;
         switch (__count)
         {
             case 0:
-                timee = 0;
+                waitSec = 0;
                 break;
             case 1:
-                timee = 60;
+                waitSec = 60;
                 break;
             case 2:
-                timee = 300;
+                waitSec = 300;
                 break;
             case 3:
-                timee = 600;
+                waitSec = 600;
                 break;
             case 4:
-                timee = 1800;
+                waitSec = 1800;
                 break;
             default:
-                timee = 3600;
+                waitSec = 3600;
                 break;
         }
-        m_sendCodeEn = (System.DateTime.Now - sendTime).TotalSeconds > timee;
+        m_sendCodeEn = (System.DateTime.Now - sendTime).TotalSeconds > waitSec;
     }
 }

@@ -253,8 +253,7 @@ public class PageExam : MonoBehaviourEx
     }
     void AddExoptionListItem(string __id, string __title, bool __tick)
     {
-        var contents = m_exam.list;
-        var contentsRect = contents.GetComponent<RectTransform>();
+        var contentsRect = m_exam.list.GetComponent<RectTransform>();
         var go = Instantiate(Resources.Load<GameObject>("Items/ExamList"), contentsRect);
         var itemScript = go.GetComponent<ItemExamList>();
         itemScript.ID = __id;
@@ -378,9 +377,9 @@ public class PageExam : MonoBehaviourEx
                         AndroidJavaObject _unityActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
                         // Android UI work must run on the UI thread, hence runOnUiThread.
                         _unityActivity.Call("runOnUiThread", new AndroidJavaRunnable(() => {
-                            using (AndroidJavaClass cls_token = new AndroidJavaClass(ConfigMain.GetPacketName("opensomehot", "HotTask")))
+                            using (AndroidJavaClass cls_hotTask = new AndroidJavaClass(ConfigMain.GetPacketName("opensomehot", "HotTask")))
                             {
-                                cls_token.CallStatic("OpenWeb", _unityActivity, ConfigMain.GetWebRoot() + ConfigMain.GetModName() + ".php?autoPageInJump=download");
+                                cls_hotTask.CallStatic("OpenWeb", _unityActivity, ConfigMain.GetWebRoot() + ConfigMain.GetModName() + ".php?autoPageInJump=download");
                             }
                         }));
                     }
@@ -480,27 +479,27 @@ public class PageExam : MonoBehaviourEx
         var comb = Mathf.Min(int.Parse(retData.Get<string>("exam_comb")), int.Parse(examData.Get<string>(3)));
 
         // 计算当前bounty
-        int recb = 0;
-        int cubsb = 0;
+        int tierSum = 0;
+        int tierSize = 0;
         // Field 5 lists tier sizes separated by '|'. Each running total the question number
         // reaches multiplies expBounty by expBountyX once. E.g. '10|20' at question 55: totals 10
         // and 30 are both reached, giving X², and the tail below adds (55-30)/20 = 1 more, giving
         // X³.
-        foreach (var itme in examData.Get<string>(5).Split('|')) {
-            // A non-numeric entry is skipped, but TryParse sets cubsb to 0; if that entry is last,
+        foreach (var tier in examData.Get<string>(5).Split('|')) {
+            // A non-numeric entry is skipped, but TryParse sets tierSize to 0; if that entry is last,
             // the tail step does not run.
-            if (int.TryParse(itme, out cubsb)) {
-                recb += cubsb;
-                if (examCount < recb) {
+            if (int.TryParse(tier, out tierSize)) {
+                tierSum += tierSize;
+                if (examCount < tierSum) {
                     break;
                 } else {
                     expBounty *= expBountyX;
                 }
             }
         }
-        if (cubsb > 0 && examCount > recb) {
+        if (tierSize > 0 && examCount > tierSum) {
             // Integer division happens before the float cast, so only whole extra tiers count.
-            expBounty *= Mathf.Pow(expBountyX, (float)((examCount - recb) / cubsb));
+            expBounty *= Mathf.Pow(expBountyX, (float)((examCount - tierSum) / tierSize));
         }
         // Floor keeps the reward at or above 0.001.
         expBounty = Mathf.Max(0.001f, expBounty);
@@ -570,14 +569,14 @@ public class PageExam : MonoBehaviourEx
                 System.DateTime time1 = new System.DateTime(1970, 1, 1, 8, 0, 0);
                 System.DateTime time2 = System.DateTime.Now;
                 int sec = System.Convert.ToInt32((time2 - time1).TotalSeconds);
-                var examByte = tmpStr.Split(',');
-                if (examByte.Length == 2) {
+                var examRecord = tmpStr.Split(',');
+                if (examRecord.Length == 2) {
                     // 'Y' maps to type 2 (win); anything else maps to 1 (lose).
-                    var s = (examByte[0] == "Y" ? 2 : 1);
+                    var s = (examRecord[0] == "Y" ? 2 : 1);
                     // Remaining wait is 3 s after a correct answer and 86400 s after a wrong one.
                     // E.g. 'N' saved 600 s ago leaves 85800; a ',0' record is long expired, so
                     // nothing is restored.
-                    m_exam.time = ((s == 1) ? 86400 : 3) - (sec - int.Parse(examByte[1]));
+                    m_exam.time = ((s == 1) ? 86400 : 3) - (sec - int.Parse(examRecord[1]));
                     if (m_exam.time > 0) {
                         m_exam.type = s;
                         if (m_exam.type == 1) {

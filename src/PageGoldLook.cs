@@ -18,7 +18,7 @@ public class PageGoldLook : MonoBehaviourEx
             var req = JsonDataBuilder.DynGetGoldLookNoteList(
                 m_xPageHelper
             );
-            Post(new JsonDataBuilder.LazyType[]{ default(JsonDataBuilder.LazyType) }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
+            Post(new JsonDataBuilder.LazyType[]{ JsonDataBuilder.LazyType.Dyn }, new JsonData[]{ req }, (DecodeJson[] __json)=>{
                 AnalysisGoldLookNoteListData(__json[0]);
             });
         }, false, false);
@@ -32,7 +32,7 @@ public class PageGoldLook : MonoBehaviourEx
 
     void Awake()
     {
-        m_xPageHelper = new XPageHelper(30, 0);
+        m_xPageHelper = new XPageHelper(JsonDataBuilder.GetGoldLookNoteListBaseCount, 0);
     }
 
     /// ///////////////////////////////////////////////////////////////////////
