@@ -59,7 +59,7 @@ public class MonoBehaviourEx : MonoBehaviour
                 break;
             case PostType.Kill:
                 {
-                    StepPost();
+                    StopPost();
                 }
                 break;
             case PostType.Comd:
@@ -700,7 +700,7 @@ public class MonoBehaviourEx : MonoBehaviour
     /// <summary>
     /// 关闭请求服务器数据协程
     /// </summary>
-    private void StepPost()
+    private void StopPost()
     {
         if (m_postHelper.Ami != null)
         {
