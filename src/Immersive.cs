@@ -51,18 +51,18 @@ public class Immersive : MonoBehaviour
 			}
 			else if( m_level >= 2 && m_level < 10 )
 			{
-				int _count = -1;
+				int _height = -1;
 				AndroidJavaObject _view = m_unity.GetStatic<AndroidJavaObject>( "currentActivity" ).Get<AndroidJavaObject>( "mUnityPlayer" ).Call<AndroidJavaObject>( "getView" );
-				using( AndroidJavaObject Rect = new AndroidJavaObject( "android.graphics.Rect" ) )
+				using( AndroidJavaObject _rect = new AndroidJavaObject( "android.graphics.Rect" ) )
 				{
-					_view.Call( "getWindowVisibleDisplayFrame", Rect );
+					_view.Call( "getWindowVisibleDisplayFrame", _rect );
 					// Status bar height is the screen height minus the visible frame height, e.g.
 					// 1920 - 1848 = 72.
-					_count = Screen.height - Rect.Call<int>( "height" );
+					_height = Screen.height - _rect.Call<int>( "height" );
 				}
-				if( _count > 0 )
+				if( _height > 0 )
 				{
-					m_stateBarHeight = _count;
+					m_stateBarHeight = _height;
 					m_level = 10;
 				}
 				else
