@@ -135,7 +135,7 @@ public class ControllerInputBar : MonoBehaviour
                      // Unity's null check also skips a helper destroyed while waiting.
                      if (__target!=null)
                      {
-                         InputField temp = __target?.GetComponent<InputField>();
+                         InputField temp = __target.GetComponent<InputField>();
                          temp.text = unityActivity.Call<string>("GetInputMessage");
                          temp.placeholder.GetComponent<Text>().text = __hint;
                      }
