@@ -135,9 +135,9 @@ public class ControllerInputBar : MonoBehaviour
                      // Unity's null check also skips a helper destroyed while waiting.
                      if (__target!=null)
                      {
-                         InputField temp = __target.GetComponent<InputField>();
-                         temp.text = unityActivity.Call<string>("GetInputMessage");
-                         temp.placeholder.GetComponent<Text>().text = __hint;
+                         InputField input = __target.GetComponent<InputField>();
+                         input.text = unityActivity.Call<string>("GetInputMessage");
+                         input.placeholder.GetComponent<Text>().text = __hint;
                      }
                  }
                  waitFor = true;
