@@ -49,7 +49,7 @@ public class ChuanshanjiaBannerAd : AndroidJavaProxy, Tools.IAdsBannerHander
             m_destoryLevel = 1;
             // iOS takes ratios: the top margin over screen height, full width and 0.15 height.
             // Android takes pixels, e.g. a width of 1080 gives a height of 162.
-            Tools.PlatformCall(() => { ChuanshanjiaShowBannerAd(m_code, (float)__marginTop / (float)Screen.height, 1f, 0.15f); },
+            Tools.PlatformCall(() => { ChuanshanjiaShowBannerAd(m_code, (float)__marginTop / Screen.height, 1f, 0.15f); },
                 () =>
                 {
                     using (var jc = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))

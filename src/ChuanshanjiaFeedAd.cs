@@ -36,7 +36,7 @@ public class ChuanshanjiaFeedAd : AndroidJavaProxy, Tools.IAdsFeedHander
         m_closeCB = __closeCB;
         // iOS takes width as a fraction of the screen, e.g. 540 on a 1080 screen gives 0.5.
         // Android receives the pixel width.
-        Tools.PlatformCall(() => { ChuanshanjiaLoadFeedAd(__code, (float)__width / (float)Screen.width); }, () =>
+        Tools.PlatformCall(() => { ChuanshanjiaLoadFeedAd(__code, (float)__width / Screen.width); }, () =>
         {
             using (var jc = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
             {
@@ -119,7 +119,7 @@ public class ChuanshanjiaFeedAd : AndroidJavaProxy, Tools.IAdsFeedHander
         float[] __rect = null)
     {
         Tools.PlatformCall(
-            () => { ChuanshanjiaShowFeedAd(__display, (float)__marginTop / (float)Screen.height, (float)__marginLeft / (float)Screen.width, __isTop, __rect); }, () =>
+            () => { ChuanshanjiaShowFeedAd(__display, (float)__marginTop / Screen.height, (float)__marginLeft / Screen.width, __isTop, __rect); }, () =>
             {
                 using (var jc = new AndroidJavaClass(ConfigMain.GetPacketNameUnityPlayer()))
                 {
