@@ -103,10 +103,9 @@ public class Youlianghui
     {
         Tools.PlatformCall(() =>
         {
-            YoulianghuiSplashAd _splash = null;
             // On iOS the splash shows as soon as it loads, unless ControllerMain.IsFinish() is
             // already true. The view to show into comes from native code.
-            _splash = new YoulianghuiSplashAd(() => { if (!ControllerMain.IsFinish()) m_splashAd.Show(YoulianghuiSplashAd.YoulianghuiLoadSplashAdIOS()); }, __loadCB, __closeCB);
+            YoulianghuiSplashAd _splash = new YoulianghuiSplashAd(() => { if (!ControllerMain.IsFinish()) m_splashAd.Show(YoulianghuiSplashAd.YoulianghuiLoadSplashAdIOS()); }, __loadCB, __closeCB);
             m_splashAd = new SplashAd(__code);
             m_splashAd.SetListener(_splash);
             m_splashAd.SetFetchDelay(3000);
