@@ -262,8 +262,7 @@ public class MonoBehaviourEx : MonoBehaviour
             DecodeJson responseData = Tools.GetVisibleJson(__request.downloadHandler.text);
             if (responseData != null)
             {
-                string loginGuid = responseData.Get<string>("guid");
-                __action?.Invoke(loginGuid);
+                __action?.Invoke(responseData.Get<string>("guid"));
             }
             else
             {
