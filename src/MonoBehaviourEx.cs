@@ -59,7 +59,7 @@ public class MonoBehaviourEx : MonoBehaviour
                 break;
             case PostType.Kill:
                 {
-                    StepPost();
+                    StopPost();
                 }
                 break;
             case PostType.Comd:
@@ -262,8 +262,7 @@ public class MonoBehaviourEx : MonoBehaviour
             DecodeJson responseData = Tools.GetVisibleJson(__request.downloadHandler.text);
             if (responseData != null)
             {
-                string loginGuid = responseData.Get<string>("guid");
-                __action?.Invoke(loginGuid);
+                __action?.Invoke(responseData.Get<string>("guid"));
             }
             else
             {
@@ -700,7 +699,7 @@ public class MonoBehaviourEx : MonoBehaviour
     /// <summary>
     /// 关闭请求服务器数据协程
     /// </summary>
-    private void StepPost()
+    private void StopPost()
     {
         if (m_postHelper.Ami != null)
         {
